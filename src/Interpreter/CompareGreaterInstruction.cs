@@ -1,0 +1,122 @@
+namespace Interpreter
+{
+    using System;
+
+
+    public class CompareGreaterInstruction : VmOpcodeHandler
+    {
+
+        public override string GetOpName()
+        {
+            return this.GetType().Name;
+        }
+
+        /// <summary>
+        /// Pushes int 1 when left is greater, otherwise 0; right is popped first since it was
+        /// pushed last.
+        /// </summary>
+        public override void Execute(VirtualMachine vmContext, Instruction instruction, out ExecutionState state)
+        {
+            StackValue right = vmContext.EvalStack.Pop();
+            StackValue left = vmContext.EvalStack.Pop();
+            EvalStack stack = vmContext.EvalStack;
+            // Flag bit 4 marks an unordered compare: with it set, a NaN on either side yields 1
+            // instead of 0.
+            bool unordered = (instruction.Flags & 4u) != 0;
+
+            // Left's type picks the comparison and right is converted to it, so a negative right
+            // against an unsigned left throws OverflowException.
+            if ((left.IsNumeric() || left.IsBoolean()) && (right.IsNumeric() || right.IsBoolean()))
+            {
+                if (left.IsInt16())
+                {
+                    stack.Push((short)left.GetValue() > System.Convert.ToInt16(right.GetValue()) ? 1 : 0);
+                }
+                else if (left.IsInt32() && right.IsInt32())
+                {
+                    // Only same-typed Int32 or Int64 pairs land here; int 5 against long 3 reaches
+                    // the final branch and yields 0.
+                    stack.Push((int)left.GetValue() > (int)right.GetValue() ? 1 : 0);
+                }
+                else if (left.IsInt64() && right.IsInt64())
+                {
+                    stack.Push((long)left.GetValue() > (long)right.GetValue() ? 1 : 0);
+                }
+                else if (left.IsUInt16())
+                {
+                    stack.Push((ushort)left.GetValue() > System.Convert.ToUInt16(right.GetValue()) ? 1 : 0);
+                }
+                else if (left.IsUInt32())
+                {
+                    stack.Push((uint)left.GetValue() > System.Convert.ToUInt32(right.GetValue()) ? 1 : 0);
+                }
+                else if (left.IsUInt64())
+                {
+                    stack.Push((ulong)left.GetValue() > System.Convert.ToUInt64(right.GetValue()) ? 1 : 0);
+                }
+                else if (left.IsDouble())
+                {
+                    if (System.Double.IsNaN((double)left.GetValue()) || System.Double.IsNaN(System.Convert.ToDouble(right.GetValue())))
+                    {
+                        stack.Push(unordered ? 1 : 0);
+                    }
+                    else
+                    {
+                        stack.Push((double)left.GetValue() > System.Convert.ToDouble(right.GetValue()) ? 1 : 0);
+                    }
+                }
+                else if (left.IsByte())
+                {
+                    stack.Push((byte)left.GetValue() > System.Convert.ToByte(right.GetValue()) ? 1 : 0);
+                }
+                else if (left.IsDecimal())
+                {
+                    stack.Push((decimal)left.GetValue() > System.Convert.ToDecimal(right.GetValue()) ? 1 : 0);
+                }
+                else if (left.IsSByte())
+                {
+                    stack.Push((sbyte)left.GetValue() > System.Convert.ToSByte(right.GetValue()) ? 1 : 0);
+                }
+                else if (left.IsSingle())
+                {
+                    if (System.Single.IsNaN((float)left.GetValue()) || System.Single.IsNaN(System.Convert.ToSingle(right.GetValue())))
+                    {
+                        stack.Push(unordered ? 1 : 0);
+                    }
+                    else
+                    {
+                        stack.Push((float)left.GetValue() > System.Convert.ToSingle(right.GetValue()) ? 1 : 0);
+                    }
+                }
+                else if (left.IsChar())
+                {
+                    stack.Push((char)left.GetValue() > System.Convert.ToChar(right.GetValue()) ? 1 : 0);
+                }
+                else if (left.IsBoolean())
+                {
+                    // Booleans compare as bytes, so true > false gives 1.
+                    stack.Push(System.Convert.ToByte(left.GetValue()) > System.Convert.ToByte(right.GetValue()) ? 1 : 0);
+                }
+                else
+                {
+                    stack.Push(0);
+                }
+            }
+            else if (left.GetValue() == null && right.GetValue() != null)
+            {
+                stack.Push(0);
+            }
+            else if (left.GetValue() != null && right.GetValue() == null)
+            {
+                stack.Push(1);
+            }
+            else
+            {
+                stack.Push(0);
+            }
+
+            state = ExecutionState.Continue;
+            vmContext.InstructionPointer = (vmContext.InstructionPointer + 1);
+        }
+    }
+}

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using JALLATIX.Collaborate.Installation.AutoUpdate;
+using JALLATIX.Collaborate.Installation.InstallConditional;
+using JALLATIX.Collaborate.Installation.Utils;
+using JALLATIX.Collaborate.Installation.Yun2Revit;
+using JALLATIX.Collaborate.Installation.Yun2Revit.Api;
+using JALLATIX.Collaborate.Installation.Yun2Revit.Api.Bean;
+using JALLATIX.Collaborate.Installation.localResouceAccess.LocalBim360;
+using JALLATIX.Collaborate.Installation.Yun2Revit.Utils;
+using HWInstallProcess;
+
+namespace JALLATIX.Collaborate.Installation
+{
+    /// <summary>
+    /// 产品私有环境变量
+    /// </summary>
+    public class InstallApp 
+    {
+        #region Public Propreties \ Operation Interface
+        private List<InstallCheckEnum> SetUpInstallChecks { get; set; }
+        private List<string> SetupArgs { get; set; }
+        private CommandLineArgsInfo CommandLineArgsInfo { get; set; }
+        private Utils.InstallMode InstallMode { get; set; }
+        private bool IsDebug { get; set; }
+
+        public string InstallPath { set; get; }
+        public bool OnLine { set; get; } = true; //在线安装
+        public string UserId { set; get; }
+        public string ServerDomain { set; get; }
+
+        private static InstallApp Instance { get; set; }
+
+        private InstallApp() { }
+
+        #endregion
+
+        /// <summary>
+        /// 获取实例接口
+        /// </summary>
+        /// <returns></returns>
+        public static InstallApp GetInstance()
+        {
+            if (Instance == null)
+            {
+                Instance = new InstallApp();
+            }
+            return Instance;
+        }
+
+        public void SetMode(Utils.InstallMode installMode)
+        {
+            InstallMode = installMode;
+        }
+
+        public void ParesSetUpArgs(string[] args)
+        {
+            SetupArgs = new List<string>();
+            SetupArgs.AddRange(args);
+        }
+
+        public Utils.InstallMode GetMode()
+        {
+            return InstallMode;
+        }
+
+        public List<string> GetSetUpArgs()
+        {
+            return SetupArgs;
+        }
+
+        public CommandLineArgsInfo GetCommandLineArgsInfo()
+        {
+            return CommandLineArgsInfo;
+        }
+
+        public bool CheckConditional_Install()
+        {
+            return CheckActionConditional("install");
+
+        }
+        public bool CheckConditional_UnInstall()
+        {
+            return CheckActionConditional("uninstall");
+        }
+
+        public string GetInstallPath()
+        {
+            return InstallPath;
+        }
+
+        public bool GetIsDebug()
+        {
+            return IsDebug;
+        }
+       
+        private bool CheckActionConditional(string action)
+        {
+            List<string> results = new List<string>();
+            bool hasException = false;
+            foreach (InstallCheckEnum check in SetUpInstallChecks)
+            {
+                bool state = new InstallConditionalCheck(check).CheckAction(action);
+                if (state) continue;
+
+                results.Add(string.Format(" {0}# Error [{1}] Exception: {2}\n", InstallConditionalCheck.ErrorCodeDictionary[InstallConditionalCheck.CheckState.CheckException],
+                    check.ToString(), InstallConditionalCheck.GetException().Message));
+                hasException = true;
+            }
+
+            if (hasException) HWLog.InstallLog("Check result: " + string.Join(",", results));
+
+            return hasException;
+        }
+    }
+}
