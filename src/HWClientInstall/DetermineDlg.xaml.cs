@@ -40,10 +40,13 @@ namespace HWClientInstall
 
         private void Btn_OK_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            DialogResult = true;
+            Close();
         }
 
         private void min_click(object sender, RoutedEventArgs e)
         {
+            WindowState = WindowState.Minimized;
         }
     }
 }
