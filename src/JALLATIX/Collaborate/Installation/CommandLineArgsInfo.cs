@@ -13,6 +13,10 @@ namespace JALLATIX.Collaborate.Installation
         public string userId { get; set; }
         public string domainName { get; set; }
 
+        public bool IsUpdate => type == "update";
+
+        public int Product => productId;
+
 
         public void Parse(List<string> args)
         {

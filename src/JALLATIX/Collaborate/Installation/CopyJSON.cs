@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using JALLATIX.Collaborate.Installation.FileHash;
 using JALLATIX.Collaborate.Installation.Utils;
 using JALLATIX.Collaborate.Installation.Yun2Revit;
 using JALLATIX.Collaborate.Installation.Yun2Revit.Utils;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using JALLATIX.Commono.Marco;
 using JALLATIX.Collaborate.Installation.AutoUpdate;
 using JALLATIX.Collaborate.Installation.InstallConditional;
 using JALLATIX.Collaborate.Installation.Utils;
 using JALLATIX.Collaborate.Installation.Yun2Revit;
-using JALLATIX.Collaborate.Installation.Yun2Revit.Api;
-using JALLATIX.Collaborate.Installation.Yun2Revit.Api.Bean;
-using JALLATIX.Collaborate.Installation.localResouceAccess.LocalBim360;
 using JALLATIX.Collaborate.Installation.Yun2Revit.Utils;
 using HWInstallProcess;
 
@@ -57,6 +57,38 @@ namespace JALLATIX.Collaborate.Installation
         {
             SetupArgs = new List<string>();
             SetupArgs.AddRange(args);
+            InstallPath = AppDomain.CurrentDomain.BaseDirectory;
+            SetUpInstallChecks = new List<InstallCheckEnum>((InstallCheckEnum[])Enum.GetValues(typeof(InstallCheckEnum)));
+            CommandLineArgsInfo = new CommandLineArgsInfo();
+            try
+            {
+                CommandLineArgsInfo.Parse(SetupArgs);
+            }
+            catch (InstallException)
+            {
+                // Parse stops at the first option outside its format; what it read before stays.
+            }
+        }
+
+        /// <summary>
+        /// 在线登录：安装包服务器（-ServerDomain）接受 -userId 与 -token 时返回 true
+        /// </summary>
+        public bool CheckUserAndToken()
+        {
+            string token = SetupArgs.Where(arg => arg.StartsWith("-token=")).Select(arg => arg.Substring("-token=".Length)).LastOrDefault();
+            try
+            {
+                using (var client = new HttpClient())
+                {
+                    string url = $"{ServerDomain.TrimEnd('/')}/login?userId={Uri.EscapeDataString(UserId ?? "")}&token={Uri.EscapeDataString(token ?? "")}";
+                    return client.GetAsync(url).Result.IsSuccessStatusCode;
+                }
+            }
+            catch (Exception e)
+            {
+                HWLog.InstallLog("Sign-in failed: " + e.Message);
+                return false;
+            }
         }
 
         public Utils.InstallMode GetMode()

@@ -115,13 +115,13 @@ namespace JALLATIX.Collaborate.Installation
 
         public void Save(string xmlPath)
         {
-            const string context = @"<Key Name=""InstallConfig"">
+            const string context = @"<InstallConfig>
         <Value>
             <InstallDirectory></InstallDirectory>
-            <OldInstallDir4Uninstall></OldInstallDir4Uninstall>
+            <OldInstallDir></OldInstallDir>
             <InstallTime></InstallTime>
         </Value>
-    </Key>";
+    </InstallConfig>";
             IOUtils.CheckFileAndWriteContext(xmlPath, context);
 
             const string elementPath = @"InstallConfig/Value";

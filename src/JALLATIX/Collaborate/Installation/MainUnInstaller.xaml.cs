@@ -4,8 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using JALLATIX.Collaborate.Installation.Utils;
 using JALLATIX.Collaborate.Installation.Yun2Revit;
-using JALLATIX.Collaborate.Installation.Yun2Revit.Api;
-using JALLATIX.Collaborate.Installation.Yun2Revit.Api.Bean;
 using JALLATIX.Collaborate.Installation.Yun2Revit.Utils;
 using JALLATIX.Collaborate.Installation.Themes;
 using HWInstallProcess;

@@ -7,8 +7,6 @@ using JALLATIX.Collaborate.Installation.Utils;
 
 using System.Windows.Threading;
 using JALLATIX.Collaborate.Installation.Yun2Revit;
-using JALLATIX.Collaborate.Installation.Yun2Revit.Api;
-using JALLATIX.Collaborate.Installation.Yun2Revit.Api.Bean;
 using HWInstallProcess;
 using HWInstallProcess.api;
 using HWInstallProcess.api.bean;
@@ -233,7 +231,7 @@ namespace JALLATIX.Collaborate.Installation
             catch (Exception exception)
             {
                 HWLog.InstallLog("UpdateWindow_Loaded:" + $"{exception.Message}{Environment.NewLine}Stack trace:{exception.StackTrace}");
-                int retCode = Environment.Exit(1, "Unknown");
+                int retCode = InstallEnvironment.Exit(1, "Unknown");
                 HWLog.InstallLog("HW.Collaborate.UnInstall.UpdateWindow: Unknow Error," + retCode);
             }
         }

@@ -9,8 +9,6 @@ using JALLATIX.Collaborate.Installation.AutoUpdate;
 using JALLATIX.Collaborate.Installation.InstallConditional;
 using JALLATIX.Collaborate.Installation.Utils;
 using JALLATIX.Collaborate.Installation.Yun2Revit;
-using JALLATIX.Collaborate.Installation.Yun2Revit.Api;
-using JALLATIX.Collaborate.Installation.Yun2Revit.Api.Bean;
 using JALLATIX.Collaborate.Installation.Yun2Revit.Utils;
 using HWInstallProcess;
 using HWInstallProcess.api;
@@ -18,7 +16,6 @@ using HWInstallProcess.api.bean;
 using HWRevitServerInstall;
 using HWRevitServerInstall.Core;
 using HWRevitServerInstall.Core.bean;
-using HWRevitServerInstall.util;
 
 
 namespace JALLATIX.Collaborate.Installation
@@ -85,9 +82,15 @@ namespace JALLATIX.Collaborate.Installation
 
                 if (GetVersion()) return;
 
-                if (InstallApp.GetInstance().CheckConditional_Install()) return;
+                if (InstallApp.GetInstance().GetMode() == Utils.InstallMode.UNINSTALL)
+                {
+                    ProcessUnInstall(InstallApp.GetInstance().GetCommandLineArgsInfo());
+                    return;
+                }
 
-                RevitYunUnitedInstaller united = new RevitYunUnitedInstaller();
+                if (InstallApp.GetInstance().CheckConditional_Install() || !ProcessInstall()) return;
+
+                MainWindow united = new MainWindow();
                 if (FluentInstall.FluentMode == false)
                     united.ShowDialog();              
             });
@@ -112,6 +115,7 @@ namespace JALLATIX.Collaborate.Installation
             HWLog.Info("args:" + string.Join(",", args.Select(arg => arg != null && arg.StartsWith("-token=", StringComparison.OrdinalIgnoreCase) ? "-token=******" : arg)));
 
             InstallApp installApp = InstallApp.GetInstance();
+            installApp.ParesSetUpArgs(args);
             installApp.SetMode(Utils.InstallMode.INSTALL);
             foreach (var item in args)
             {
@@ -192,7 +196,7 @@ namespace JALLATIX.Collaborate.Installation
             {
                 if (installApp.OnLine && !installApp.CheckUserAndToken())
                 {
-                    return Environment.Exit(-8, "Login failed.") != -1;
+                    return InstallEnvironment.Exit(-8, "Login failed.") != -1;
                 }
                 CopyJSON.CopyUserData(installApp.InstallPath);
 
@@ -202,7 +206,7 @@ namespace JALLATIX.Collaborate.Installation
                 if (!e.Message.Equals("Exited"))
                 {
                     HWLog.InstallLog("ProcessInstall Unknown error: " + e.Message);
-                    return Environment.Exit(1, "Unknow Error.") != -1;
+                    return InstallEnvironment.Exit(1, "Unknow Error.") != -1;
                 }
             }
             if (installApp.OnLine)
@@ -255,6 +259,9 @@ namespace JALLATIX.Collaborate.Installation
         {
             if (!commandLineArgsInfo.IsUpdate) return false;
 
+            var updateWindow = new MainUpdateWindow(commandLineArgsInfo.Product, commandLineArgsInfo.curDir, commandLineArgsInfo.userId, commandLineArgsInfo.domainName);
+            updateWindow.ShowDialog();
+            new Update.UpdateFinishWindow(updateWindow.InstallSuccess, commandLineArgsInfo.Product == Constant.XTModelServerProductID).ShowDialog();
             return true;
         }
 
@@ -269,8 +276,8 @@ namespace JALLATIX.Collaborate.Installation
 
             var revit = new HWInstallProcess.Revit.Revit(installApp.InstallPath);
             string version = "0";
-            revit.DetectVersion(ref version);
-            Environment.Exit(-7, version);
+            revit.DetectVersion(out version);
+            InstallEnvironment.Exit(-7, version);
             return true;
         }
     }

@@ -1,4 +1,3 @@
-using JALLATIX.Collaborate.Installation.Config;
 using JALLATIX.Collaborate.Installation.Controls;
 using JALLATIX.Collaborate.Installation.Utils;
 using System;

@@ -1,7 +1,4 @@
-using JALLATIX.Collaborate.Installation.Config;
 using JALLATIX.Collaborate.Installation.Utils;
-using HWHTTPClient4XT.v1.Request;
-using HWHTTPClient4XT.v1.Response;
 using System.Windows;
 
 

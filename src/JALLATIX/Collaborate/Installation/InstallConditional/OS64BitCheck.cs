@@ -1,4 +1,3 @@
-using JALLATIX.Collaborate.Installation.Config;
 using JALLATIX.Collaborate.Installation.Core;
 
 namespace JALLATIX.Collaborate.Installation.InstallConditional

@@ -1,6 +1,5 @@
 namespace JALLATIX.Collaborate.Installation.SilentAction
 {
-    using JALLATIX.Collaborate.Installation.Config;
     using JALLATIX.Collaborate.Installation.Controls;
     using JALLATIX.Collaborate.Installation.Core;
     using System.Collections.Generic;

@@ -2,7 +2,6 @@ namespace JALLATIX.Collaborate.Installation.UI
 {
     using JALLATIX.Collaborate.Installation.Utils;
     using HWInstallProcess;
-    using HWInstallProcess.Core.bean;
     using HWlog4net.LogService;
     using HWRevitServerInstall.Core.bean;
     using HWRevitServerInstall.Core.Utils;
@@ -61,11 +60,11 @@ namespace JALLATIX.Collaborate.Installation.UI
                 this._run_modelSrvVersion.Text = GlobalManager.ModelSrvVersion;
                 // Versions are sorted newest first, so index 0 selects the newest.
                 List<SupportRevitVersionModel> list1 = (from o in GlobalManager.SupportRevitModels
-                orderby o.RevitVersion descending
+                orderby o.RevitServerVersion descending
                 select o).ToList<SupportRevitVersionModel>();
                 foreach (SupportRevitVersionModel supportRevitVersionModel in list1)
                 {
-                    this._combox_rvtServer.Items.Add(supportRevitVersionModel.RevitVersion);
+                    this._combox_rvtServer.Items.Add(supportRevitVersionModel.RevitServerVersion);
                 }
                 // This is set before the await, so SelectionChanged runs while
                 // _rvtServerInstallInfo is still null. The data folder then comes from the
@@ -79,9 +78,9 @@ namespace JALLATIX.Collaborate.Installation.UI
                     string text = "<Revit Server";
                     foreach (SupportRevitVersionModel supportRevitVersionModel in list1)
                     {
-                        if (this._rvtServerInstallInfo.ContainsKey(supportRevitVersionModel.RevitVersion))
+                        if (this._rvtServerInstallInfo.ContainsKey(supportRevitVersionModel.RevitServerVersion))
                         {
-                            text = text + " " + supportRevitVersionModel.RevitVersion;
+                            text = text + " " + supportRevitVersionModel.RevitServerVersion;
                         }
                     }
                     this._textBlock_sm.Text = text + ">";

@@ -33,6 +33,14 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
         /// <summary>
         /// Exactly one box starts checked. That fires Checked, which enables the OK text.
         /// </summary>
+        /// <summary>
+        /// 客户端（产品 11）勾选客户端，模型服务端（产品 12）勾选服务端
+        /// </summary>
+        public void SetProduct(int productId)
+        {
+            InitUI(productId == Constant.XTProductID);
+        }
+
         public void InitUI(bool checkXT)
         {
             _checkBox_xt.IsChecked = checkXT;

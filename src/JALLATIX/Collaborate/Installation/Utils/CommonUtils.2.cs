@@ -15,7 +15,7 @@ namespace JALLATIX.Collaborate.Installation.Utils
 	/// Static helpers for the install, update and uninstall flows: process checks, disk space,
 	/// shortcuts, add-in manifests and the record of install folders.
 	/// </summary>
-	internal static class CommonUtils
+	internal static partial class CommonUtils
 	{
 		/// <summary>
 		/// GetProcessesByName matches names without the extension, so the extension is stripped

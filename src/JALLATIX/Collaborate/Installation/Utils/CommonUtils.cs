@@ -1,17 +1,14 @@
-using JALLATIX.Collaborate.Installation.Common;
-using RxInstaller.Log;
 using System;
 using System.Management;
 using System.IO;
 using System.Runtime.InteropServices;
 using IWshRuntimeLibrary;
-using Microsoft.Deployment.WindowsInstaller;
 using File = System.IO.File;
 using Directory = System.IO.Directory;
 
 namespace JALLATIX.Collaborate.Installation.Utils
 {
-    internal static class CommonUtils
+    internal static partial class CommonUtils
     {
         [DllImport("user32.dll")]
         public static extern int FindWindow(string lpClassName, string lpWindowName);

@@ -1,5 +1,3 @@
-using JALLATIX.Collaborate.Installation.Common;
-using RxInstaller.Log;
 
 namespace JALLATIX.Collaborate.Installation.Utils
 {

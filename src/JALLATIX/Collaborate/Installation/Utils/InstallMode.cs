@@ -1,0 +1,8 @@
+namespace JALLATIX.Collaborate.Installation.Utils
+{
+    public enum InstallMode
+    {
+        INSTALL,
+        UNINSTALL
+    }
+}
