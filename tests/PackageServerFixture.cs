@@ -18,6 +18,7 @@ public sealed class PackageServerFixture : IDisposable
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
+        Directory.CreateDirectory(Root);
         Domain = "http://127.0.0.1:" + port;
         _server = new PackageServer.PackageServer(Root, port, new Dictionary<string, string> { { "alice", "secret" } });
         _server.Start();

@@ -270,6 +270,7 @@ namespace JALLATIX.Collaborate.Installation
                 // For example, InstallDir "D:\Apps" with ClientVersion "2.1" gives
                 // "D:\Apps\协同大师V2.1".
                 installDir = System.IO.Path.Combine(_uiMain.InstallDir, $"协同大师V{Constant.Instance.ClientVersion}");
+                InstallInfo.Instance.XTClientInstallDirName = System.IO.Path.GetFileName(installDir);
                 conditional = CommonUtils.DeleteDirectory(installDir);
             }
 
@@ -278,6 +279,7 @@ namespace JALLATIX.Collaborate.Installation
                 if (_uiMain.BInstallRevitModelServer)
                 {
                     installDir = System.IO.Path.Combine(_uiMain.InstallDir, $"Revit Server DashboardV{Constant.Instance.ModelSrvVersion}");
+                    InstallInfo.Instance.XTModelServerInstallDirName = System.IO.Path.GetFileName(installDir);
                     conditional = CommonUtils.DeleteDirectory(installDir);
                 }
             }

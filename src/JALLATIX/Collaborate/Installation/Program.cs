@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Threading;
 using JALLATIX.Collaborate.Installation.AutoUpdate;
+using JALLATIX.Collaborate.Installation.Core;
 using JALLATIX.Collaborate.Installation.InstallConditional;
 using JALLATIX.Collaborate.Installation.Utils;
 using JALLATIX.Collaborate.Installation.Yun2Revit;
@@ -90,6 +91,8 @@ namespace JALLATIX.Collaborate.Installation
 
                 if (InstallApp.GetInstance().CheckConditional_Install() || !ProcessInstall()) return;
 
+                Constant.Instance.ClientVersion = XTPackageDownloadServerFactory.Instance.LatestVersion(Constant.XTProductID, ServerInfoConfig.Instance.CommonServerDomain);
+                Constant.Instance.ModelSrvVersion = XTPackageDownloadServerFactory.Instance.LatestVersion(Constant.XTModelServerProductID, ServerInfoConfig.Instance.CommonServerDomain);
                 MainWindow united = new MainWindow();
                 if (FluentInstall.FluentMode == false)
                     united.ShowDialog();              

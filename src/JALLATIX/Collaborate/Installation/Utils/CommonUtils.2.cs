@@ -489,10 +489,9 @@ namespace JALLATIX.Collaborate.Installation.Utils
 				File.Move(assemblyLocation, targetPath);
 			}
 			#endregion
-			// For example, productDir C:\P with id 3 gives  "uninstall" "C:\P" "3"  with a leading
-			// space.
-			string arguments = string.Format(" \"{0}\" \"{1}\" \"{2}\""
-				, "uninstall", productDir, productId);
+			// For example, productDir C:\P with id 3 gives -productId=3 -curDir="C:\P" -uninstall.
+			string arguments = string.Format("-productId={0} -curDir=\"{1}\" -uninstall"
+				, productId, productDir);
 			CreateShortCut(targetPath, unInstallLnk, iconFullPath, arguments);
 
 			if (createMenuUninstall)

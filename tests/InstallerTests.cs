@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using JALLATIX.Collaborate.Installation;
+using JALLATIX.Collaborate.Installation.Utils;
+using JALLATIX.Collaborate.Installation.Yun2Revit;
+using Xunit;
+
+/// <summary>
+/// The installer's logic that needs no WPF. One class, so the shared InstallApp and Constant
+/// state is never touched by two tests at once.
+/// </summary>
+public class InstallerTests : IClassFixture<PackageServerFixture>
+{
+    private static readonly string Temp = Path.Combine(Path.GetTempPath(), "installer-" + Guid.NewGuid().ToString("N"));
+    private readonly PackageServerFixture _server;
+
+    static InstallerTests()
+    {
+        Environment.SetEnvironmentVariable("ALLUSERSPROFILE", Temp);
+        Directory.CreateDirectory(Path.Combine(Temp, "Microsoft", "Windows", "Start Menu", "Programs"));
+    }
+
+    public InstallerTests(PackageServerFixture server)
+    {
+        _server = server;
+    }
+
+    private static InstallApp Start(params string[] args)
+    {
+        typeof(Program).GetMethod("ProcessMainAction", BindingFlags.NonPublic | BindingFlags.Static)
+            .Invoke(null, new object[] { args, (Action)(() => { }) });
+        return InstallApp.GetInstance();
+    }
+
+    private static string Dir(string name)
+    {
+        string dir = Path.Combine(Temp, name);
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    [Fact]
+    public void CommandLinesGiveModeProductFolderAndFlags()
+    {
+        var app = Start("-type=update", "-curDir=\"/opt/app\"", "-productId=12", "-userId=u1", "-domainName=d1");
+        var info = app.GetCommandLineArgsInfo();
+        Assert.True(info.IsUpdate);
+        Assert.Equal(12, info.Product);
+        Assert.Equal("/opt/app", info.curDir);
+        Assert.Equal("d1", info.domainName);
+        Assert.Equal(InstallMode.INSTALL, app.GetMode());
+
+        app = Start("-productId=11", "-curDir=/opt/x", "-uninstall");
+        Assert.Equal(InstallMode.UNINSTALL, app.GetMode());
+        Assert.Equal(11, app.GetCommandLineArgsInfo().Product);
+        Assert.Equal("/opt/x", app.GetCommandLineArgsInfo().curDir);
+        Assert.False(app.GetCommandLineArgsInfo().IsUpdate);
+
+        app = Start("-setup=true", "-userId=bob", "-ServerDomain=http://127.0.0.1:1", "-productId=12");
+        Assert.False(app.OnLine);
+        Assert.Equal("bob", app.UserId);
+        Assert.Equal("http://127.0.0.1:1", app.ServerDomain);
+        Assert.Equal(0, app.GetCommandLineArgsInfo().productId);
+        Assert.Equal(AppDomain.CurrentDomain.BaseDirectory, app.InstallPath);
+
+        Assert.Contains("-getversion", Start("-getversion").GetSetUpArgs());
+        Assert.False(app.CheckConditional_Install());
+        Assert.False(app.CheckConditional_UnInstall());
+    }
+
+    [Fact]
+    public void UninstallShortcutCarriesArgumentsTheStartUnderstands()
+    {
+        string productDir = Dir("product");
+        File.WriteAllText(Path.Combine(productDir, "JALLATIX.Collaborate.Installation.exe"), "exe");
+        CommonUtils.CreateUninstallLnk(productDir, 12, "uninstall.lnk", false);
+        string arguments = File.ReadAllLines(Path.Combine(productDir, "uninstall.lnk")).Single(l => l.StartsWith("Arguments=")).Substring("Arguments=".Length);
+        var app = Start(arguments.Split(' '));
+        Assert.Equal(InstallMode.UNINSTALL, app.GetMode());
+        Assert.Equal(12, app.GetCommandLineArgsInfo().Product);
+        Assert.Equal(productDir, app.GetCommandLineArgsInfo().curDir);
+    }
+
+    [Fact]
+    public void InstallRecordsKeepFoldersThatCannotBeDeleted()
+    {
+        string old = Dir("old"), previous = Dir("previous"), current = Dir("current");
+        string record = Path.Combine(Constant.Instance.InstallConfigPath, "records.xml");
+        new InstallConfig { InstallDirectory = previous, InstallTime = DateTime.Now, OldInstallDir = new List<string> { old, "/", current } }.Save(record);
+
+        CommonUtils.HandleInstallXml("records.xml", current);
+        var config = InstallConfig.Load(record);
+        Assert.Equal(current, config.InstallDirectory);
+        Assert.Equal(new[] { "/" }, config.OldInstallDir);
+        Assert.False(Directory.Exists(old));
+        Assert.False(Directory.Exists(previous));
+        Assert.True(Directory.Exists(current));
+
+        CommonUtils.HandleInstallXml("records.xml");
+        config = InstallConfig.Load(record);
+        Assert.Equal("", config.InstallDirectory);
+        Assert.Equal(DateTime.MinValue, config.InstallTime);
+        Assert.Equal(new[] { "/" }, config.OldInstallDir);
+        Assert.False(Directory.Exists(current));
+        Assert.Null(InstallConfig.Load(Path.Combine(Temp, "missing.xml")));
+    }
+
+    [Fact]
+    public void SignInIsAcceptedOnlyForAKnownUserAndToken()
+    {
+        var app = Start("-userId=alice", "-token=secret", "-ServerDomain=" + _server.Domain);
+        Assert.True(app.CheckUserAndToken());
+        app = Start("-userId=alice", "-token=wrong", "-ServerDomain=" + _server.Domain);
+        Assert.False(app.CheckUserAndToken());
+    }
+
+    [Fact]
+    public void ProjectDataIsFoundAndChecked()
+    {
+        Config.teamSpaceDir = Dir("teamspace");
+        Config.UserDomainName = "u1";
+        Assert.False(CheckProjectData.Run());
+
+        string release = Dir(Path.Combine("teamspace", "u1", "RevitRelease", "r1", "cfg"));
+        File.WriteAllText(Path.Combine(release, "RevitSyncCloudConfig.json"), "{\"file\":\"ProjectData.json\"}");
+        Assert.Equal(Path.Combine(release, "ProjectData.json"), CopyJSON.GetProjectDataPath());
+        File.WriteAllText(Path.Combine(release, "ProjectData.json"), "{ broken");
+        Assert.False(CheckProjectData.Run());
+
+        string shared = Dir(Path.Combine("teamspace", "SharedApplications"));
+        File.WriteAllText(Path.Combine(shared, "ProjectData.json"), "{\"projects\":[]}");
+        Assert.Equal(Path.Combine(shared, "ProjectData.json"), CopyJSON.GetProjectDataPath());
+        Assert.True(CheckProjectData.Run());
+    }
+}
