@@ -2,7 +2,12 @@ using System;
 using System.Collections;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.Remoting.Channels.Tcp;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using JALLATIX.Collaborate.Installation.Utils;
 using HWClientInstall.Enterprise;
 using Xunit;
 
@@ -39,6 +44,26 @@ public class RemotingLinkTests
         Assert.Equal("", to.SendMessage("hi"));
         FromCommunicationRemotingData.SendMessageEvent -= second;
         Assert.Equal("", from.SendMessage("gone"));
+    }
+
+    [Fact]
+    public void IPCSenderReachesTheProcessItIsBoundTo()
+    {
+        GC.KeepAlive(Host);
+        int pid = Process.GetCurrentProcess().Id;
+        ChannelServices.RegisterChannel(new IpcChannel(new Hashtable { { "portName", pid.ToString() }, { "name", "ipc" } }, null, null), false);
+        FromCommunicationRemotingData.SendMessageEvent += (s, e) => "installer said " + e;
+        var sender = new IPCSenderInterface(new IpcChannel(), pid);
+        Assert.Equal("installer said progress", sender.SendMessage("progress"));
+    }
+
+    [Fact]
+    public void OutsideProgramsAreEmbeddedUnderTheirNames()
+    {
+        var installer = typeof(JALLATIX.Collaborate.Installation.Program).Assembly;
+        Assert.NotNull(installer.GetManifestResourceStream("JALLATIX.Collaborate.Installation.CEFRuntime.vc_redist_2017.x86.exe"));
+        using (var zip = new ZipArchive(installer.GetManifestResourceStream("JALLATIX.Collaborate.Installation.AutodeskUninstallZip.AutodeskUninstallTool.zip")))
+            Assert.Contains(zip.Entries, entry => entry.FullName == "UninstallTool.exe");
     }
 
     [Fact]

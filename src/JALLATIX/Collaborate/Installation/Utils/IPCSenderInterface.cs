@@ -22,16 +22,21 @@ namespace JALLATIX.Collaborate.Installation.Utils
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand)]
         private void InitIpnc()
         {
+            if (System.Runtime.Remoting.Channels.ChannelServices.GetChannel(_channel.ChannelName) == null)
+                System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(_channel, false);
         }
 
         private string GetIpcUri()
         {
-            return null;
+            // The bound process publishes its remoting object on an IPC port named after its id.
+            return "ipc://" + _bindProcessId + "/" + HWClientInstall.Enterprise.InterProtol.ServerUri;
         }
 
         public string SendMessage(string information)
         {
-            return null;
+            var remote = (HWClientInstall.Enterprise.FromCommunicationRemotingData)System.Activator.GetObject(
+                typeof(HWClientInstall.Enterprise.FromCommunicationRemotingData), GetIpcUri());
+            return remote.SendMessage(information);
         }
 
 
