@@ -23,14 +23,15 @@ public class HWInstallProcessTests : IClassFixture<PackageServerFixture>
     }
 
     [Fact]
-    public void ReleasesAreListedDownloadedWithProgressAndUnzipped()
+    public void NewestReleaseIsListedDownloadedWithProgressAndUnzipped()
     {
-        string zip = _server.AddRelease(11, "1.0.5", "client.zip", new Dictionary<string, string> { { "app/readme.txt", "version=5" } });
+        _server.AddRelease(11, "1.0.9", "old.zip", new Dictionary<string, string> { { "app/readme.txt", "version=9" } });
+        string zip = _server.AddRelease(11, "1.0.10", "client.zip", new Dictionary<string, string> { { "app/readme.txt", "version=5" } });
         var releases = new DefaultApi(_server.Domain).GetReleaseVersionsInfoAsync(11).Result;
         var release = Assert.Single(releases);
         Assert.Equal(11, release.Item1);
-        Assert.Equal("1.0.5", release.Item2.version);
-        Assert.Equal("1.0.5", release.Item3);
+        Assert.Equal("1.0.10", release.Item2.version);
+        Assert.Equal("1.0.10", release.Item3);
         Assert.Equal(new FileInfo(zip).Length, release.Item2.PACKAGE_SIZE);
 
         string local = TempDir();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using JALLATIX.Collaborate.Installation;
 using JALLATIX.Collaborate.Installation.Utils;
 using JALLATIX.Collaborate.Installation.Yun2Revit;
@@ -64,7 +65,7 @@ public class InstallerTests : IClassFixture<PackageServerFixture>
         Assert.Equal("bob", app.UserId);
         Assert.Equal("http://127.0.0.1:1", app.ServerDomain);
         Assert.Equal(0, app.GetCommandLineArgsInfo().productId);
-        Assert.Equal(AppDomain.CurrentDomain.BaseDirectory, app.InstallPath);
+        Assert.Equal(Path.GetDirectoryName(typeof(Program).Assembly.Location), app.InstallPath);
 
         Assert.Contains("-getversion", Start("-getversion").GetSetUpArgs());
         Assert.False(app.CheckConditional_Install());
@@ -89,6 +90,8 @@ public class InstallerTests : IClassFixture<PackageServerFixture>
     {
         string old = Dir("old"), previous = Dir("previous"), current = Dir("current");
         string record = Path.Combine(Constant.Instance.InstallConfigPath, "records.xml");
+        CommonUtils.HandleInstallXml("first.xml", current);
+        Assert.Equal(current, InstallConfig.Load(Path.Combine(Constant.Instance.InstallConfigPath, "first.xml")).InstallDirectory);
         new InstallConfig { InstallDirectory = previous, InstallTime = DateTime.Now, OldInstallDir = new List<string> { old, "/", current } }.Save(record);
 
         CommonUtils.HandleInstallXml("records.xml", current);
@@ -106,6 +109,27 @@ public class InstallerTests : IClassFixture<PackageServerFixture>
         Assert.Equal(new[] { "/" }, config.OldInstallDir);
         Assert.False(Directory.Exists(current));
         Assert.Null(InstallConfig.Load(Path.Combine(Temp, "missing.xml")));
+    }
+
+    /// <summary>Posts nothing back, as a UI thread that waits on the call cannot run what is posted to it.</summary>
+    private sealed class BlockedThreadContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object state) { }
+    }
+
+    [Fact]
+    public void DownloadServiceIsMadeOnAThreadThatWaitsForIt()
+    {
+        string zip = _server.AddRelease(Constant.XTProductID, "2.1.100", "client.zip", new Dictionary<string, string> { { "readme.txt", "version=100" } });
+        HWInstallProcess.IProductPackageDownload service = null;
+        var thread = new Thread(() =>
+        {
+            SynchronizationContext.SetSynchronizationContext(new BlockedThreadContext());
+            service = JALLATIX.Collaborate.Installation.Core.XTPackageDownloadServerFactory.Instance.GetService("", _server.Domain);
+        }) { IsBackground = true };
+        thread.Start();
+        Assert.True(thread.Join(TimeSpan.FromSeconds(30)));
+        Assert.Equal(new FileInfo(zip).Length, service.ProductSize);
     }
 
     [Fact]

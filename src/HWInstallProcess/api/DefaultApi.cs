@@ -21,14 +21,16 @@ namespace HWInstallProcess.api
         }
 
         /// <summary>
-        /// 服务器列出的产品发布版本：（产品Id，发布版本，发布目录）
+        /// 服务器上每个产品的最新发布版本：（产品Id，发布版本，发布目录）
         /// </summary>
         public async Task<List<Tuple<int, SoftPublishVersionInfo, string>>> GetReleaseVersionsInfoAsync(int productId)
         {
             using (var client = new HttpClient())
             {
-                string json = await client.GetStringAsync($"{_serverDomain}/versions?productId={productId}");
+                string json = await client.GetStringAsync($"{_serverDomain}/versions?productId={productId}").ConfigureAwait(false);
                 return JsonConvert.DeserializeObject<List<SoftPublishVersionInfo>>(json)
+                    .GroupBy(info => info.productId)
+                    .Select(group => group.OrderBy(info => new Version(info.version)).Last())
                     .Select(info => Tuple.Create(info.productId, info, info.branch)).ToList();
             }
         }

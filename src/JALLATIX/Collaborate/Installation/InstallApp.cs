@@ -57,7 +57,8 @@ namespace JALLATIX.Collaborate.Installation
         {
             SetupArgs = new List<string>();
             SetupArgs.AddRange(args);
-            InstallPath = AppDomain.CurrentDomain.BaseDirectory;
+            // The installer's own folder, also when another program runs it in-process (ExportInterface.Update).
+            InstallPath = System.IO.Path.GetDirectoryName(typeof(InstallApp).Assembly.Location);
             SetUpInstallChecks = new List<InstallCheckEnum>((InstallCheckEnum[])Enum.GetValues(typeof(InstallCheckEnum)));
             CommandLineArgsInfo = new CommandLineArgsInfo();
             try

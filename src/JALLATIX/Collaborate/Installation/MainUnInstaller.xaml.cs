@@ -22,6 +22,9 @@ namespace JALLATIX.Collaborate.Installation
         {
             InitializeComponent();
             _productId = productId;
+            _winHeader.SetMainWin(this);
+            _uiMain.CancelEvent += this.Close;
+            _uiConfirm.CancelEvent += this.Close;
 
             _uiMain.ApplyEvent += delegate
             {

@@ -270,7 +270,8 @@ namespace JALLATIX.Collaborate.Installation
                 // For example, InstallDir "D:\Apps" with ClientVersion "2.1" gives
                 // "D:\Apps\协同大师V2.1".
                 installDir = System.IO.Path.Combine(_uiMain.InstallDir, $"协同大师V{Constant.Instance.ClientVersion}");
-                InstallInfo.Instance.XTClientInstallDirName = System.IO.Path.GetFileName(installDir);
+                // The client itself is unzipped by AddinInstallService into "Addin\plugins".
+                InstallInfo.Instance.XTClientInstallDirName = Controls.ConstResource.AddinPath("") + @"\plugins";
                 conditional = CommonUtils.DeleteDirectory(installDir);
             }
 

@@ -279,7 +279,7 @@ namespace JALLATIX.Collaborate.Installation
 
             var revit = new HWInstallProcess.Revit.Revit(installApp.InstallPath);
             string version = "0";
-            revit.DetectVersion(out version);
+            if (!revit.DetectVersion(out version)) version = "0";
             InstallEnvironment.Exit(-7, version);
             return true;
         }

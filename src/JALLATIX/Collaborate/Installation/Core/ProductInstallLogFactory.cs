@@ -1,10 +1,9 @@
-using System;
-using System.IO;
+using JALLATIX.Collaborate.Installation.Utils;
 
 namespace JALLATIX.Collaborate.Installation.Core
 {
     /// <summary>
-    /// 产品安装记录：每次安装一行，写在安装记录目录下的 install.log
+    /// 产品安装记录：每次安装一行，写在安装程序自己的安装日志中
     /// </summary>
     public class ProductInstallLogFactory
     {
@@ -16,8 +15,7 @@ namespace JALLATIX.Collaborate.Installation.Core
 
         public void WriteInstallClientLog(int productId, string version)
         {
-            File.AppendAllText(Path.Combine(Constant.Instance.InstallConfigPath, "install.log"),
-                $"{DateTime.Now:yyyy-MM-dd HH:mm:ss}\t{productId}\t{version}{Environment.NewLine}");
+            HWLog.InstallLog($"{productId}\t{version}");
         }
     }
 }

@@ -55,7 +55,7 @@ namespace JALLATIX.Collaborate.Installation.Core
             }
             catch (Exception ex)
             {
-                Logger.Instance.Error(ex);
+                HWLog.InstallLog(ex.ToString());
                 InstallFinishedEvent?.Invoke(false, ex.Message, logPath, component);
             }
         }

@@ -50,6 +50,18 @@ namespace JALLATIX.Collaborate.Installation.UI
         {
             this._checkBox_installXTClient.IsChecked = new bool?(true);
             this._run_clientVersion.Text = GlobalManager.ClientVersion;
+            // Versions are sorted newest first, so index 0 selects the newest.
+            List<SupportRevitVersionModel> list1 = (from o in GlobalManager.SupportRevitModels
+            orderby o.RevitServerVersion descending
+            select o).ToList<SupportRevitVersionModel>();
+            foreach (SupportRevitVersionModel supportRevitVersionModel in list1)
+            {
+                this._combox_rvtServer.Items.Add(supportRevitVersionModel.RevitServerVersion);
+            }
+            // This is set before the await, so SelectionChanged runs while
+            // _rvtServerInstallInfo is still null. The data folder then comes from the
+            // overload that takes no install info.
+            this._combox_rvtServer.SelectedIndex = 0;
             if (!GlobalManager.PurchaseFeature && !GlobalManager.IsSaasClient)
             {
                 this._checkBox_installServer.IsChecked = new bool?(true);
@@ -58,18 +70,6 @@ namespace JALLATIX.Collaborate.Installation.UI
             {
                 this._checkBox_installServer.IsChecked = new bool?(false);
                 this._run_modelSrvVersion.Text = GlobalManager.ModelSrvVersion;
-                // Versions are sorted newest first, so index 0 selects the newest.
-                List<SupportRevitVersionModel> list1 = (from o in GlobalManager.SupportRevitModels
-                orderby o.RevitServerVersion descending
-                select o).ToList<SupportRevitVersionModel>();
-                foreach (SupportRevitVersionModel supportRevitVersionModel in list1)
-                {
-                    this._combox_rvtServer.Items.Add(supportRevitVersionModel.RevitServerVersion);
-                }
-                // This is set before the await, so SelectionChanged runs while
-                // _rvtServerInstallInfo is still null. The data folder then comes from the
-                // overload that takes no install info.
-                this._combox_rvtServer.SelectedIndex = 0;
                 try
                 {
                     this._rvtServerInstallInfo = await RevitServerSetupWrapper.GetRevitServerInfo(null);

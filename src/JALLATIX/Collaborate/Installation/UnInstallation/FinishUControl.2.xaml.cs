@@ -29,6 +29,7 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
                 CommonUtils.HandleInstallXml(Constant.XTProductInstallConfig);
                 CommonUtils.ClearAddin();
                 DeleteShortCut("协同大师.lnk");
+                File.Delete(Path.Combine(CommonUtils.GetStartMenuDir(), "卸载.lnk"));
                 using (RegistryKey run = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432node\Microsoft\Windows\Currentversion\Run", true))
                 {
                     if (run?.GetValue("HWTeamworkMaster") != null)

@@ -323,7 +323,7 @@ namespace JALLATIX.Collaborate.Installation.Utils
 			// Uninstall form: deletes all old folders and the current one. Folders that could not
 			// be deleted stay in OldInstallDir for a later run.
 			string filePath = Path.Combine(Constant.Instance.InstallConfigPath, xmlName);
-			var config = InstallConfig.Load(filePath);
+			var config = InstallConfig.Load(filePath) ?? new InstallConfig { OldInstallDir = new List<string>() };
 			#region 先处理之前安装过成旧的版本  
 			//删除所有的旧版本的文件夹  
 			int i = 0;
@@ -376,7 +376,7 @@ namespace JALLATIX.Collaborate.Installation.Utils
 			try
 			{
 				string filePath = Path.Combine(Constant.Instance.InstallConfigPath, xmlName);
-				var config = InstallConfig.Load(filePath);
+				var config = InstallConfig.Load(filePath) ?? new InstallConfig { OldInstallDir = new List<string>() };
 				#region 先处理之前安装过成旧的版本  
 				//删除所有的旧版本的文件夹  
 				int i = 0;

@@ -29,14 +29,14 @@ namespace HWRevitServerInstall.Core.Utils
         }
 
         /// <summary>
-        /// 在后台执行检测；未通过且 showMessage 时显示检测信息
+        /// 在调用线程上执行检测（检测可读取界面控件）；未通过且 showMessage 时显示检测信息
         /// </summary>
-        public static async Task<bool> SimpleCheck(Func<ProcessCheckResult> check, bool silent, string title, bool showMessage, Window owner)
+        public static Task<bool> SimpleCheck(Func<ProcessCheckResult> check, bool silent, string title, bool showMessage, Window owner)
         {
-            ProcessCheckResult result = await Task.Run(check);
+            ProcessCheckResult result = check();
             if (!result.Success && showMessage && !silent)
                 WindowUtil.CustomMessageBoxWindow(string.IsNullOrEmpty(title) ? result.Message : title + "\n" + result.Message, owner);
-            return result.Success;
+            return Task.FromResult(result.Success);
         }
     }
 
