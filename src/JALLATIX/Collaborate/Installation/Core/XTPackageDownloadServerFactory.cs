@@ -66,8 +66,8 @@ namespace JALLATIX.Collaborate.Installation.Core
 
         private static SoftPublishVersionInfo Latest(string serverDomain, int productId)
         {
-            var releases = new DefaultApi(serverDomain).GetReleaseVersionsInfoAsync(productId).Result;
-            return releases.Select(release => release.Item2).OrderBy(info => new Version(info.version)).Last();
+            // The server's releases come back as the newest one of the product.
+            return new DefaultApi(serverDomain).GetReleaseVersionsInfoAsync(productId).Result.Single().Item2;
         }
 
         private static IProductPackageDownload Create(string serverDomain, params int[] productIds)
