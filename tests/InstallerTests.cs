@@ -133,6 +133,15 @@ public class InstallerTests : IClassFixture<PackageServerFixture>
     }
 
     [Fact]
+    public void LibrariesAreResolvedFromTheInstallersOwnResources()
+    {
+        Assembly library = Program.CurrentDomain_AssemblyResolve(null, new ResolveEventArgs("HWInstallProcess, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null"));
+        Assert.Equal("HWInstallProcess", library.GetName().Name);
+        Assert.Equal("", library.Location);
+        Assert.NotNull(library.GetType("HWInstallProcess.Revit.Revit"));
+    }
+
+    [Fact]
     public void SignInIsAcceptedOnlyForAKnownUserAndToken()
     {
         var app = Start("-userId=alice", "-token=secret", "-ServerDomain=" + _server.Domain);

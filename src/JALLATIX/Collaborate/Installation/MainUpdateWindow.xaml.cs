@@ -197,8 +197,6 @@ namespace JALLATIX.Collaborate.Installation
                     string dest = _updateDir;
                     if (_updateDir.EndsWith("\\"))
                         dest = _updateDir.Substring(0, _updateDir.Length - 1);
-
-                    dest = dest.Substring(0, dest.LastIndexOf('\\'));
                     InstallSuccess = await ExtractToDirectoryAsync(downloadPath, dest);//存在下载文件损坏情况
 
                     if (InstallSuccess)

@@ -74,6 +74,7 @@ namespace JALLATIX.Collaborate.Installation
         {
             AppDomain currentDomain = AppDomain.CurrentDomain;
             currentDomain.UnhandledException += CurrentDomain_UnhandledException;
+            currentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
             PrintDebugArgs(args);
            
 
