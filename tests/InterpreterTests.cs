@@ -31,6 +31,12 @@ public class InterpreterTests
         Assert.Equal(4294967290u, Run(new MultiplyOperation(), new Instruction(null, 4), -3, 2));
         Assert.Equal((byte)144, Run(new MultiplyOperation(), new Instruction(), (byte)200, 2));
         Assert.Equal(14, Run(new MultiplyOperation(), new Instruction(), 7, 2.5));
+        Assert.Equal((ushort)65530, Run(new MultiplyOperation(), new Instruction(null, 4), (short)-3, 2));
+        Assert.Equal((ushort)6, Run(new MultiplyOperation(), new Instruction(null, 12), (short)3, 2));
+        Assert.Equal((ushort)1, Run(new RemainderOperation(), new Instruction(null, 4), (short)7, 3));
+        Assert.Equal((ushort)1, Run(new RemainderOperation(), new Instruction(null, 12), (short)7, 3));
+        Assert.Equal((ushort)65535, Run(new SubtractOperation(), new Instruction(null, 4), (short)1, 2));
+        Assert.Equal((ushort)3, Run(new SubtractOperation(), new Instruction(null, 12), (short)5, 2));
     }
 
     [Fact]
@@ -55,9 +61,12 @@ public class InterpreterTests
         Assert.Equal(1, Run(new CompareEqualInstruction(), new Instruction(), 'a', (int)'a'));
         Assert.Equal(1, Run(new CompareEqualInstruction(), new Instruction(), null, null));
         Assert.Equal(1, Run(new CompareGreaterInstruction(), new Instruction(), 5, 3));
-        Assert.Equal(0, Run(new CompareGreaterInstruction(), new Instruction(), 5, 3L));
+        Assert.Equal(1, Run(new CompareGreaterInstruction(), new Instruction(), 5, 3L));
+        Assert.Equal(1, Run(new CompareEqualInstruction(), new Instruction(), 5L, 5));
         Assert.Equal(1, Run(new CompareGreaterInstruction(), new Instruction(), "x", null));
         Assert.Equal(1, Run(new CompareLessInstruction(), new Instruction(), 3, 5));
+        Assert.Equal(1, Run(new CompareLessInstruction(), new Instruction(), 3, 5L));
+        Assert.Equal(1, Run(new CompareLessInstruction(), new Instruction(), 3L, 5));
         Assert.Equal(1, Run(new CompareLessInstruction(), new Instruction(null, 4), double.NaN, 1.0));
         Assert.Equal(0, Run(new CompareLessInstruction(), new Instruction(), double.NaN, 1.0));
     }

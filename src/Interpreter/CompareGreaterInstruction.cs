@@ -34,13 +34,11 @@ namespace Interpreter
                 }
                 else if (left.IsInt32() && right.IsInt32())
                 {
-                    // Only same-typed Int32 or Int64 pairs land here; int 5 against long 3 reaches
-                    // the final branch and yields 0.
                     stack.Push((int)left.GetValue() > (int)right.GetValue() ? 1 : 0);
                 }
-                else if (left.IsInt64() && right.IsInt64())
+                else if ((left.IsInt64() || left.IsInt32()) && (right.IsInt64() || right.IsInt32()))
                 {
-                    stack.Push((long)left.GetValue() > (long)right.GetValue() ? 1 : 0);
+                    stack.Push(System.Convert.ToInt64(left.GetValue()) > System.Convert.ToInt64(right.GetValue()) ? 1 : 0);
                 }
                 else if (left.IsUInt16())
                 {

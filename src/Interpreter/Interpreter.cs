@@ -44,7 +44,7 @@ namespace Interpreter
                     // does not fit, as for 3000000000L in the Int32 branch. Convert rounds
                     // fractions to even, so an Int32 7 times a double 2.5 gives 7 * 2 = 14.
                     if (a.IsInt16())
-                        vmContext.EvalStack.Push(checked((ushort)(((ushort)a.GetValue()) * (Convert.ToInt16(b.GetValue())))));
+                        vmContext.EvalStack.Push(checked((ushort)(((short)a.GetValue()) * (Convert.ToInt16(b.GetValue())))));
                     else if (a.IsInt32())
                         vmContext.EvalStack.Push(checked((uint)((int)a.GetValue() * Convert.ToInt32(b.GetValue()))));
                     else if (a.IsInt64())
@@ -114,7 +114,7 @@ namespace Interpreter
                     // The unsigned conversion keeps the bit pattern, so an Int32 product of -6 is
                     // pushed as 4294967290.
                     if (a.IsInt16())
-                        vmContext.EvalStack.Push(((ushort)(((ushort)a.GetValue()) * (Convert.ToInt16(b.GetValue())))));
+                        vmContext.EvalStack.Push(((ushort)(((short)a.GetValue()) * (Convert.ToInt16(b.GetValue())))));
                     else if (a.IsInt32())
                         vmContext.EvalStack.Push(((uint)((int)a.GetValue() * Convert.ToInt32(b.GetValue()))));
                     else if (a.IsInt64())
@@ -217,7 +217,7 @@ namespace Interpreter
                     // In this checked unsigned path, a negative remainder such as the Int32 -7 % 3
                     // = -1 has no uint value and throws OverflowException.
                     if (a.IsInt16())
-                        vmContext.EvalStack.Push(checked((ushort)(((ushort)a.GetValue()) % (Convert.ToInt16(b.GetValue())))));
+                        vmContext.EvalStack.Push(checked((ushort)(((short)a.GetValue()) % (Convert.ToInt16(b.GetValue())))));
                     else if (a.IsInt32())
                         vmContext.EvalStack.Push(checked((uint)((int)a.GetValue() % Convert.ToInt32(b.GetValue()))));
                     else if (a.IsInt64())
@@ -280,7 +280,7 @@ namespace Interpreter
                 if ((instruction.Flags & 4) != 0)
                 {
                     if (a.IsInt16())
-                        vmContext.EvalStack.Push(((ushort)(((ushort)a.GetValue()) % (Convert.ToInt16(b.GetValue())))));
+                        vmContext.EvalStack.Push(((ushort)(((short)a.GetValue()) % (Convert.ToInt16(b.GetValue())))));
                     else if (a.IsInt32())
                         vmContext.EvalStack.Push(((uint)((int)a.GetValue() % Convert.ToInt32(b.GetValue()))));
                     else if (a.IsInt64())
@@ -381,7 +381,7 @@ namespace Interpreter
                 if ((instruction.Flags & 4) != 0)
                 {
                     if (a.IsInt16())
-                        vmContext.EvalStack.Push(checked((ushort)(((ushort)a.GetValue()) - (Convert.ToInt16(b.GetValue())))));
+                        vmContext.EvalStack.Push(checked((ushort)(((short)a.GetValue()) - (Convert.ToInt16(b.GetValue())))));
                     else if (a.IsInt32())
                         vmContext.EvalStack.Push(checked((uint)((int)a.GetValue() - Convert.ToInt32(b.GetValue()))));
                     else if (a.IsInt64())
@@ -446,7 +446,7 @@ namespace Interpreter
                 if ((instruction.Flags & 4) != 0)
                 {
                     if (a.IsInt16())
-                        vmContext.EvalStack.Push(((ushort)(((ushort)a.GetValue()) - (Convert.ToInt16(b.GetValue())))));
+                        vmContext.EvalStack.Push(((ushort)(((short)a.GetValue()) - (Convert.ToInt16(b.GetValue())))));
                     else if (a.IsInt32())
                         vmContext.EvalStack.Push(((uint)((int)a.GetValue() - Convert.ToInt32(b.GetValue()))));
                     else if (a.IsInt64())
