@@ -16,7 +16,7 @@ namespace JALLATIX.Collaborate.Installation
         }
         public void Log(string txt)
         {
-            WriteLine(txt, true);
+            WriteLine(txt, false);
             WriteToFile(txt);
         }
         public void Warnning(string warnning, string detail = null)
@@ -33,12 +33,11 @@ namespace JALLATIX.Collaborate.Installation
             WriteLine("Error:".PadLeft(8, ' ') + error, true);
             if (detail == null) return;
             WriteLine("Detail:".PadLeft(8, ' ') + detail, false);
-            WriteToFile("Error:".PadLeft(8, ' ') + error);
             WriteToFile("Detail:".PadLeft(8, ' ') + detail);
         }
         public void Error(Exception ex)
         {
-            WriteLine("Error:".PadLeft(8, ' ') + ex.Message, true);
+            WriteLine("Error:".PadLeft(8, ' ') + ex.Message, false);
             WriteLine("Detail:".PadLeft(8, ' ') + ex.StackTrace, false);
             WriteToFile("Error:".PadLeft(8, ' ') + ex.Message);
             WriteToFile("Detail:".PadLeft(8, ' ') + ex.StackTrace);

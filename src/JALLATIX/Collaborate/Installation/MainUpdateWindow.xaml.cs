@@ -135,7 +135,7 @@ namespace JALLATIX.Collaborate.Installation
                         GlobalObj.XA_C2R_DICTIONARY[(uint)info.Item1].Equals("Revit"))
                     {
                         string productName = GlobalObj.XA_C2R_DICTIONARY[(uint)info.Item1];
-                        long serverVersion = long.Parse(info.Item2.version);
+                        long serverVersion = long.Parse(info.Item2.version.Substring(info.Item2.version.LastIndexOf(".") + 1));
                         if (serverVersion > localVersion)
                         {
                             poweredUp = PoweredUp(productName, poweredUp);
@@ -167,6 +167,7 @@ namespace JALLATIX.Collaborate.Installation
                 InstallSuccess = true;
                 HWLog.Info("升级完成了，现在可以关闭更新窗口了");
                 Close();
+                return;
             }
             string downloadPath = "";
             try
@@ -179,6 +180,7 @@ namespace JALLATIX.Collaborate.Installation
 
                     DateTime dtNow = DateTime.Now;
                     HWLog.Info("开始下载产品Id为" + kvPair.Key + "的产品");
+                    _packageTotalSize = downloadService.ProductSize;
                     _packageTotalSize = downloadService.DownloadInstallPackage(kvPair.Value, fileName, out downloadPath, out string message);
                     HWLog.Info($"下载完毕，共用时{DateTime.Now - dtNow}");
                     if (downloadService.RemoteFileDirExist == false)
@@ -257,8 +259,7 @@ namespace JALLATIX.Collaborate.Installation
             {
                 HWLog.UpdateLog("BackupCloudRevitDir Failed.");
             }
-
-            if (!IOUtils.DeleteCloudRevitDir(_oldDirectory))
+            else if (!IOUtils.DeleteCloudRevitDir(_oldDirectory))
             {
                 HWLog.UpdateLog("Delete old applications failed: " + _oldDirectory);
             }

@@ -152,7 +152,10 @@ namespace JALLATIX.Collaborate.Installation
                                 stream.CopyTo(fileStream);
                             }
                         }
-                        return Process.Start(assemblyFile, "/q").WaitForExit(60 * 1000);
+                        using (Process process = Process.Start(assemblyFile, "/q"))
+                        {
+                            return process.WaitForExit(60 * 1000);
+                        }
                     }
                 }
                 return true;

@@ -36,7 +36,15 @@ namespace JALLATIX.Collaborate.Installation.AutodeskUninstallZip
 
             if (File.Exists(_exePath))
             {
-                System.Diagnostics.Process.Start(_exePath);
+                try
+                {
+                    System.Diagnostics.Process.Start(_exePath);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Instance.Error(ex);
+                    MessageBox.Show(ex.Message, "错误消息", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
             else
             {
@@ -51,10 +59,16 @@ namespace JALLATIX.Collaborate.Installation.AutodeskUninstallZip
             {
                 try
                 {
-                    Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(ZIP);
-                    // ExtractToDirectory throws if any file it writes already exists in the
-                    // destination folder.
-                    ZipFile.ExtractToDirectory(ExtractZipStreamToTemp(stream, "AutodeskUninstallTool"), Path.GetDirectoryName(_exePath));
+                    using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(ZIP))
+                    {
+                        // ExtractToDirectory throws if any file it writes already exists, so what an
+                        // earlier, partial extraction left is removed first.
+                        if (Directory.Exists(Path.GetDirectoryName(_exePath)))
+                            Directory.Delete(Path.GetDirectoryName(_exePath), true);
+                        string zip = ExtractZipStreamToTemp(stream, "AutodeskUninstallTool");
+                        ZipFile.ExtractToDirectory(zip, Path.GetDirectoryName(_exePath));
+                        File.Delete(zip);
+                    }
                     return true;
                 }
                 catch (Exception ex)

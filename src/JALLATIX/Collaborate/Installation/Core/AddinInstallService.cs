@@ -45,8 +45,8 @@ namespace JALLATIX.Collaborate.Installation.Core
                 {
                     //对目录先清空
                     var _waitClear = MessageBox.Show("是否在协同服务的“Addin”路径(" + _addinPath + ")下清除掉已存在文件再安装新的包?", "", MessageBoxButton.OKCancel);
-                    // Only failed extraction or an exception returns false; Cancel and a failed
-                    // clear both reach return true.
+                    // Failed extraction, a failed clear or an exception returns false; Cancel
+                    // reaches return true.
                     if (_waitClear == MessageBoxResult.OK)
                     {
                         var _clearTask = ProcessRunningHelper.ClearDir(_addinPath);
@@ -72,6 +72,7 @@ namespace JALLATIX.Collaborate.Installation.Core
                         else
                         {
                             MessageBox.Show("协同服务Addin路径下清除掉已存在的文件异常，（请关闭可能在占用该路径下文件的进程，比如Revit，Windows服务，客户端等相关程序）。具体：" + _exception.Message);
+                            return false;
                         }
                     }
                 }
@@ -96,9 +97,9 @@ namespace JALLATIX.Collaborate.Installation.Core
         private static void AddSecurityControl2Folder(string dirPath)
         {
             DataGridConstResource.GetCommonPublishApi().WriteLogAsync(DataGridConstResource.Addkey_APP, "AddSecurityControl2Folder Enter，目录：" + dirPath);
-            // Example: dirPath C:/A/plugins gives "C:\A\plugins\file_check\filecheck.exe
-            // C:\A\plugins -Force" once the slashes are replaced.
-            var strPS1 = dirPath + "/file_check/filecheck.exe " + dirPath + " -Force";
+            // Example: dirPath C:/A B/plugins gives "'C:\A B\plugins\file_check\filecheck.exe'
+            // 'C:\A B\plugins' -Force" once the slashes are replaced; the quotes keep each path whole.
+            var strPS1 = "'" + dirPath + "/file_check/filecheck.exe' '" + dirPath + "' -Force";
             var _s = strPS1.Replace("/", "\\");
             DataGridConstResource.GetCommonPublishApi().WriteLogAsync(DataGridConstResource.Addkey_APP, "AddSecurityControl2Folder Write _s：" + _s);
             PowerShellHelper.Execute4SyncIgnoreCmdOutput("filecheck.exe", new string[] { "" }, _s);
@@ -155,14 +156,14 @@ namespace JALLATIX.Collaborate.Installation.Core
                         catch (Exception ex)
                         {
                             // A failing entry, including one outside the root, is logged and
-                            // skipped, and extraction continues with the next entry.
+                            // counted, and extraction continues with the next entry.
                             DataGridConstResource.GetCommonPublishApi().WriteLogAsync(DataGridConstResource.Addkey_APP, "JALLATIX.Install.exe 跳过文件：" + _dest + "\\" + entry.FullName.Replace(@"/", @"\") + "。原因：" + ex.Message);
                             skippedFileCount++;
                         }
                     }
                 }
-                // Returns true once the archive opens, however many entries were skipped.
-                return true;
+                // Returns true only when no entry was skipped.
+                return skippedFileCount == 0;
             });
         }
     }

@@ -55,6 +55,7 @@ namespace JALLATIX.Collaborate.Installation.UI
             }
             catch
             {
+                MessageBox.Show("日志文件不存在.", "警告消息", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 

@@ -78,12 +78,12 @@ namespace JALLATIX.Collaborate.Installation.UI
 		/// </summary>
 		/// <param name="file"></param>
 		/// <returns></returns>
-		async private Task ExtractToDirectoryAsync(string file)
+		async private Task<bool> ExtractToDirectoryAsync(string file)
 		{
 			// Runs on a pool thread to keep the UI responsive. Exceptions are logged and not
-			// rethrown, so the await always completes normally. ExtractToDirectory throws if a
-			// target file already exists.
-			await Task.Run(() =>
+			// rethrown; the result is false then. ExtractToDirectory throws if a target file
+			// already exists.
+			return await Task.Run(() =>
 			{
 				try
 				{
@@ -174,11 +174,11 @@ namespace JALLATIX.Collaborate.Installation.UI
 					break;
 				}
 			}
-			// The server package is taken from entry 0, and only when the list has at least two
-			// entries.
+			// The client package is entry 0; the server package is taken from entry 1, and only when
+			// the list has at least two entries.
 			if ((installRevitServer1 || installRevitModelServer) && _XTZipInfos != null && _XTZipInfos.Count >= 2)
 			{
-				_xtRevitServerZipInfo = _XTZipInfos[0];
+				_xtRevitServerZipInfo = _XTZipInfos[1];
 			}
 			if (!installXtClient)
 			{
@@ -201,7 +201,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 				_packageTotalSize = _XTZipInfos.SelectMany(v => v == null || v.Item2 == null ? new Tuple<int, SoftPublishVersionInfo, string>[] { } : new Tuple<int, SoftPublishVersionInfo, string>[] { v }).Select(v => v.Item2.PACKAGE_SIZE).Sum();
                 if (installXtClient)
                 {
-                    _run_totalSize.Text = _packageTotalSize.ToString("P");//初始化显示文件大小
+                    _run_totalSize.Text = (_packageTotalSize / 1024d / 1024d).ToString("#0.0");//初始化显示文件大小
                     service = new CommonDownload(_XTZipInfos[0].Item3, DirectoryName, true, _packageTotalSize);
                     // Both downloads share one handler, so their byte counts add into one total
                     // against _packageTotalSize.
@@ -252,8 +252,9 @@ namespace JALLATIX.Collaborate.Installation.UI
 			// Status goes Unzip, then UnzipSucceed or UnzipFailed. The caller gets null on
 			// failure.
 			InstallStatusSingleton.GetInstance().CurInstallStatus = InstallStatus.Unzip;
-			await ExtractToDirectoryAsync(file);
-			if (!GetPackageFullName(out string packageFullName))
+			// A folder of its own in temp, so that only the package's files are found there.
+			ZipPath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(file));
+			if (!await ExtractToDirectoryAsync(file) || !GetPackageFullName(out string packageFullName))
 			{
 				InstallStatusSingleton.GetInstance().CurInstallStatus = InstallStatus.UnzipFailed;
 				return null;
@@ -302,7 +303,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 		private void XtDownloadService_DownloadEvent(long fileSize4HasDownloaded, string speed)
 		{
 			// Each event's size is treated as an increment and added to the running total.
-			_curDownloadSize = _curDownloadSize + fileSize4HasDownloaded;
+			System.Threading.Interlocked.Add(ref _curDownloadSize, fileSize4HasDownloaded);
 			// UI updates are limited to one per second, except the final one once the total is
 			// reached.
 			if ((DateTime.Now - this._lastDate).TotalMilliseconds >= 1000 || _curDownloadSize >= this._packageTotalSize)

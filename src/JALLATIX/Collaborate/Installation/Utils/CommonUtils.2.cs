@@ -87,12 +87,14 @@ namespace JALLATIX.Collaborate.Installation.Utils
 
 				int pid = Process.GetCurrentProcess().Id;
 				Logger.Instance.Log($@"当前安装程序ID :  {pid}");
-				var seracher = new ManagementObjectSearcher(@"Select * From Win32_Process Where ParentProcessID=" + pid);
-				var collection = seracher.Get();
-				Logger.Instance.Log(collection.Count.ToString());
-				foreach (ManagementObject item in collection)
+				using (var seracher = new ManagementObjectSearcher(@"Select * From Win32_Process Where ParentProcessID=" + pid))
+				using (var collection = seracher.Get())
 				{
-					KillProcessAndChildren(Convert.ToInt32(item["ProcessID"]));
+					Logger.Instance.Log(collection.Count.ToString());
+					foreach (ManagementObject item in collection)
+					{
+						KillProcessAndChildren(Convert.ToInt32(item["ProcessID"]));
+					}
 				}
 
 				foreach (var p in Process.GetProcessesByName("setup"))
@@ -127,9 +129,10 @@ namespace JALLATIX.Collaborate.Installation.Utils
 		private static void KillProcessAndChildren(int pid)
 		{
 			Logger.Instance.Log(pid.ToString());
-			var searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid);
-			foreach (ManagementObject item in searcher.Get())
-				KillProcessAndChildren(Convert.ToInt32(item["ProcessID"]));
+			using (var searcher = new ManagementObjectSearcher("Select * From Win32_Process Where ParentProcessID=" + pid))
+			using (var collection = searcher.Get())
+				foreach (ManagementObject item in collection)
+					KillProcessAndChildren(Convert.ToInt32(item["ProcessID"]));
 
 			try
 			{
@@ -255,9 +258,9 @@ namespace JALLATIX.Collaborate.Installation.Utils
 			string addinDir = Path.Combine(Constant.Instance.AddinDir, revitVersion.ToString());
 			if (Directory.Exists(addinDir))
 			{
-				Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("JALLATIX.Collaborate.Installation.@JALLATIX.Revit.Collaborate.addin");
 				var doc = new XmlDocument();
-				doc.Load(stream);
+				using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("JALLATIX.Collaborate.Installation.@JALLATIX.Revit.Collaborate.addin"))
+					doc.Load(stream);
 				// The Assembly element of the embedded template is set to assPath. A template
 				// without that element throws here.
 				doc.SelectSingleNode("//Assembly").InnerText = assPath;
