@@ -20,8 +20,7 @@ namespace Interpreter
             StackValue operand = vmContext.EvalStack.Pop();
             object value = operand.GetValue();
             bool condition = false;
-            bool isBoolean = operand.IsBoolean();
-            if (isBoolean)
+            if (operand.IsBoolean())
             {
                 condition = System.Convert.ToBoolean(value);
             }
@@ -36,9 +35,9 @@ namespace Interpreter
                 condition = true;
             }
 
-            if (condition == false)
+            if (!condition)
             {
-                vmContext.InstructionPointer = (vmContext.InstructionPointer + 1);
+                vmContext.InstructionPointer++;
             }
             else
             {

@@ -56,7 +56,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(checked((ulong)a.GetValue() * Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) * (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() * Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(checked((byte)(((byte)a.GetValue()) * (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -64,7 +64,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(checked((byte)(((sbyte)a.GetValue()) * (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) * (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() * Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(checked((char)(((char)a.GetValue()) * (Convert.ToChar(b.GetValue())))));
                     else
@@ -90,7 +90,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(checked((ulong)a.GetValue() * Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) * (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() * Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(checked((byte)(((byte)a.GetValue()) * (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -98,7 +98,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(checked((sbyte)(((sbyte)a.GetValue()) * (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) * (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() * Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(checked((char)(((char)a.GetValue()) * (Convert.ToChar(b.GetValue())))));
                     else
@@ -126,7 +126,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(((ulong)a.GetValue() * Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) * (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() * Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(((byte)(((byte)a.GetValue()) * (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -134,7 +134,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(((byte)(((sbyte)a.GetValue()) * (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) * (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() * Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(((char)(((char)a.GetValue()) * (Convert.ToChar(b.GetValue())))));
                     else
@@ -157,7 +157,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(((ulong)a.GetValue() * Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) * (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() * Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(((byte)(((byte)a.GetValue()) * (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -165,7 +165,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(((sbyte)(((sbyte)a.GetValue()) * (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) * (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() * Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(((char)(((char)a.GetValue()) * (Convert.ToChar(b.GetValue())))));
                     else
@@ -229,7 +229,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(checked((ulong)a.GetValue() % Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) % (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() % Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(checked((byte)(((byte)a.GetValue()) % (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -237,7 +237,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(checked((byte)(((sbyte)a.GetValue()) % (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) % (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() % Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(checked((char)(((char)a.GetValue()) % (Convert.ToChar(b.GetValue())))));
                     else
@@ -258,7 +258,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(checked((ulong)a.GetValue() % Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) % (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() % Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(checked((byte)(((byte)a.GetValue()) % (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -266,7 +266,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(checked((sbyte)(((sbyte)a.GetValue()) % (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) % (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() % Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(checked((char)(((char)a.GetValue()) % (Convert.ToChar(b.GetValue())))));
                     else
@@ -292,7 +292,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(((ulong)a.GetValue() % Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) % (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() % Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(((byte)(((byte)a.GetValue()) % (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -300,7 +300,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(((byte)(((sbyte)a.GetValue()) % (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) % (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() % Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(((char)(((char)a.GetValue()) % (Convert.ToChar(b.GetValue())))));
                     else
@@ -323,7 +323,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(((ulong)a.GetValue() % Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) % (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() % Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(((byte)(((byte)a.GetValue()) % (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -331,7 +331,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(((sbyte)(((sbyte)a.GetValue()) % (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) % (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() % Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(((char)(((char)a.GetValue()) % (Convert.ToChar(b.GetValue())))));
                     else
@@ -393,7 +393,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(checked((ulong)a.GetValue() - Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) - (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() - Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(checked((byte)(((byte)a.GetValue()) - (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -401,7 +401,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(checked((byte)(((sbyte)a.GetValue()) - (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) - (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() - Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(checked((char)(((char)a.GetValue()) - (Convert.ToChar(b.GetValue())))));
                     else
@@ -424,7 +424,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(checked((ulong)a.GetValue() - Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) - (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() - Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(checked((byte)(((byte)a.GetValue()) - (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -432,7 +432,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(checked((sbyte)(((sbyte)a.GetValue()) - (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) - (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() - Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(checked((char)(((char)a.GetValue()) - (Convert.ToChar(b.GetValue())))));
                     else
@@ -458,7 +458,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(((ulong)a.GetValue() - Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) - (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() - Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(((byte)(((byte)a.GetValue()) - (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -466,7 +466,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(((byte)(((sbyte)a.GetValue()) - (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) - (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() - Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(((char)(((char)a.GetValue()) - (Convert.ToChar(b.GetValue())))));
                     else
@@ -489,7 +489,7 @@ namespace Interpreter
                     else if (a.IsUInt64())
                         vmContext.EvalStack.Push(((ulong)a.GetValue() - Convert.ToUInt64(b.GetValue())));
                     else if (a.IsDouble())
-                        vmContext.EvalStack.Push(((double)(((double)a.GetValue()) - (Convert.ToDouble(b.GetValue())))));
+                        vmContext.EvalStack.Push((double)a.GetValue() - Convert.ToDouble(b.GetValue()));
                     else if (a.IsByte())
                         vmContext.EvalStack.Push(((byte)(((byte)a.GetValue()) - (Convert.ToByte(b.GetValue())))));
                     else if (a.IsDecimal())
@@ -497,7 +497,7 @@ namespace Interpreter
                     else if (a.IsSByte())
                         vmContext.EvalStack.Push(((sbyte)(((sbyte)a.GetValue()) - (Convert.ToSByte(b.GetValue())))));
                     else if (a.IsSingle())
-                        vmContext.EvalStack.Push(((float)(((float)a.GetValue()) - (Convert.ToSingle(b.GetValue())))));
+                        vmContext.EvalStack.Push((float)a.GetValue() - Convert.ToSingle(b.GetValue()));
                     else if (a.IsChar())
                         vmContext.EvalStack.Push(((char)(((char)a.GetValue()) - (Convert.ToChar(b.GetValue())))));
                     else

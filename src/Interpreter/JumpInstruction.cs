@@ -17,7 +17,7 @@ namespace Interpreter
             object value = vmContext.EvalStack.Pop().GetValue();
             if (value != null)
             {
-                vmContext.InstructionPointer = (vmContext.InstructionPointer + 1);
+                vmContext.InstructionPointer++;
             }
             else
             {

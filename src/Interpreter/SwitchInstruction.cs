@@ -29,7 +29,7 @@ namespace Interpreter
             }
 
             state = ExecutionState.Continue;
-            vmContext.InstructionPointer = (vmContext.InstructionPointer + 1);
+            vmContext.InstructionPointer++;
         }
     }
 }

@@ -22,18 +22,11 @@ namespace Interpreter
             // A null input pushes null without resolving the type token.
             if (value != null)
             {
-                System.Type valueType = value.GetType();
-                System.Type targetType = ResolveType(typeToken);
+                Type valueType = value.GetType();
+                Type targetType = ResolveType(typeToken);
                 if (targetType.IsAssignableFrom(valueType))
                 {
-                    if (targetType.IsByRef == false)
-                    {
-                        vmContext.EvalStack.Push(value);
-                    }
-                    else
-                    {
-                        vmContext.EvalStack.Push(value);
-                    }
+                    vmContext.EvalStack.Push(value);
                 }
                 else
                 {
@@ -46,7 +39,7 @@ namespace Interpreter
             }
 
             state = ExecutionState.Continue;
-            vmContext.InstructionPointer = (vmContext.InstructionPointer + 1);
+            vmContext.InstructionPointer++;
         }
     }
 }
