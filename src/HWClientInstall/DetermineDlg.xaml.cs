@@ -17,7 +17,7 @@ namespace HWClientInstall
             InitializeComponent();
         }
 
-        private void x_Click(object sender, RoutedEventArgs e)  // 窗口关闭按钮
+        private void Close_Click(object sender, RoutedEventArgs e)  // 窗口关闭按钮
         {
             DialogResult = false;
             Close();
@@ -32,7 +32,7 @@ namespace HWClientInstall
             base.OnMouseLeftButtonDown(e);
         }
 
-        private void Btn_Cannel_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void Btn_Cancel_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             DialogResult = false;
             Close();
@@ -44,7 +44,7 @@ namespace HWClientInstall
             Close();
         }
 
-        private void min_click(object sender, RoutedEventArgs e)
+        private void Minimize_Click(object sender, RoutedEventArgs e)
         {
             WindowState = WindowState.Minimized;
         }

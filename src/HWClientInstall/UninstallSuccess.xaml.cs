@@ -12,11 +12,11 @@ namespace HWClientInstall
         public UninstallSuccessWindow()
         {
             InitializeComponent();
-            // Must come after InitializeComponent, which is what creates fastBtn.
-            fastBtn.Foreground = Brushes.White;
+            // Must come after InitializeComponent, which is what creates finishBtn.
+            finishBtn.Foreground = Brushes.White;
         }
 
-        private void x_Click(object sender, RoutedEventArgs e)
+        private void Close_Click(object sender, RoutedEventArgs e)
         {
             // Closing from the corner button makes ShowDialog return false.
             DialogResult = false;
@@ -29,7 +29,7 @@ namespace HWClientInstall
             base.OnMouseLeftButtonDown(e);
         }
 
-        private void fastBtn_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        private void finishBtn_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             Close();
         }

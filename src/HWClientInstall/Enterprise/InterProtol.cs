@@ -1,15 +1,4 @@
 using System;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Tcp;
-using System.Runtime.Remoting.Lifetime;
-using System.Runtime.Remoting;
-using System.Runtime.Remoting.Activation;
-using System.Runtime.Remoting.Channels.Http;
-using System.Threading;
-using System.Windows;
-using System.Windows.Forms;
-using System.Windows.Threading;
-using FormsTimer = System.Windows.Forms.Timer;
 using System.IO;
 using System.Xml.Serialization;
 using System.Xml;
@@ -146,28 +135,27 @@ namespace HWClientInstall.Enterprise
           /// <summary>
           /// 从字符串中反序列化对象
           /// </summary>
-          public static T DeserializeObjectFromFile<T>(string builder)
+          public static T DeserializeObjectFromFile<T>(string xml)
           {
-              // builder is the XML text itself, not a path; malformed text makes Deserialize throw
-              // InvalidOperationException.
+              // Malformed text makes Deserialize throw InvalidOperationException.
               XmlSerializer serializer = new XmlSerializer(typeof(T));
               // With DTDs prohibited and no resolver, the reader neither processes a DTD nor
               // fetches anything external named in the input.
               XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-              using (XmlReader reader = XmlReader.Create(new StringReader(builder), settings))
+              using (XmlReader reader = XmlReader.Create(new StringReader(xml), settings))
               {
                   return (T)serializer.Deserialize(reader);
               }
           }
 
 
-          public static string SerializeObjectFromFile<T>(T targe)
+          public static string SerializeObjectFromFile<T>(T target)
           {
               XmlSerializer serializer = new XmlSerializer(typeof(T));
               using (StringWriter writer = new StringWriter())
               {
                   // StringWriter reports UTF-16, so the XML declaration says encoding="utf-16".
-                  serializer.Serialize(writer, targe);
+                  serializer.Serialize(writer, target);
                   return writer.ToString();
               }
           }
