@@ -75,8 +75,8 @@ namespace JALLATIX.Collaborate.Installation
 
                         //Build Uninstall Shortcut
                         string dir = System.IO.Path.Combine(InstallInfo.Instance.InstallPath, InstallInfo.Instance.XTClientInstallDirName);
-                        CommonUtils.CreateUninstallLnk(dir, 11, "卸载.lnk", true);
-                        CommonUtils.HandleInstallXml("xtclient.xml", dir);
+                        CommonUtils.CreateUninstallLnk(dir, Constant.XTProductID, "卸载.lnk", true);
+                        CommonUtils.HandleInstallXml(Constant.XTProductInstallConfig, dir);
                     }
                     break;
             }
@@ -89,8 +89,8 @@ namespace JALLATIX.Collaborate.Installation
 
                 //Build Uninstall Shortcut
                 string dir = System.IO.Path.Combine(InstallInfo.Instance.InstallPath, InstallInfo.Instance.XTModelServerInstallDirName);
-                CommonUtils.CreateUninstallLnk(dir, 12, "卸载.lnk", false);
-                CommonUtils.HandleInstallXml("xtserver.xml", dir);
+                CommonUtils.CreateUninstallLnk(dir, Constant.XTModelServerProductID, "卸载.lnk", false);
+                CommonUtils.HandleInstallXml(Constant.XTModelServerProductInstallConfig, dir);
             }
 
             // eSuccess_Install_XT_Failed_SR is not listed here. It falls through to the server
@@ -118,7 +118,7 @@ namespace JALLATIX.Collaborate.Installation
                     default:
                         // Any other status, including a newly added enum member, throws on the UI
                         // thread.
-                        throw new Exception(string.Format($"类型 \"{installStatus}\" 未被解析!"));
+                        throw new Exception($"类型 \"{installStatus}\" 未被解析!");
                 }
             }
         }

@@ -84,8 +84,7 @@ namespace JALLATIX.Collaborate.Installation.Themes
         {
             // If CloseEvent has any subscriber, the owner is not closed here and the subscriber
             // decides.
-            bool flag = this.CloseEvent != null;
-            if (flag)
+            if (this.CloseEvent != null)
             {
                 this.CloseEvent();
             }
@@ -97,8 +96,7 @@ namespace JALLATIX.Collaborate.Installation.Themes
         
         private void _btn_close_saas_Click(object sender, RoutedEventArgs e)
         {
-            bool flag = this.CloseEvent != null;
-            if (flag)
+            if (this.CloseEvent != null)
             {
                 this.CloseEvent();
             }

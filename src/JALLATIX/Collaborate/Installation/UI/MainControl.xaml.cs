@@ -38,7 +38,7 @@ namespace JALLATIX.Collaborate.Installation.UI
         public MainControl()
         {
             this.InitializeComponent();
-            base.Loaded += new RoutedEventHandler(this.MainControl_Loaded);
+            base.Loaded += this.MainControl_Loaded;
         }
 
         /// <summary>
@@ -48,12 +48,12 @@ namespace JALLATIX.Collaborate.Installation.UI
         /// </summary>
         private async void MainControl_Loaded(object sender, RoutedEventArgs e)
         {
-            this._checkBox_installXTClient.IsChecked = new bool?(true);
+            this._checkBox_installXTClient.IsChecked = true;
             this._run_clientVersion.Text = GlobalManager.ClientVersion;
             // Versions are sorted newest first, so index 0 selects the newest.
             List<SupportRevitVersionModel> list1 = (from o in GlobalManager.SupportRevitModels
             orderby o.RevitServerVersion descending
-            select o).ToList<SupportRevitVersionModel>();
+            select o).ToList();
             foreach (SupportRevitVersionModel supportRevitVersionModel in list1)
             {
                 this._combox_rvtServer.Items.Add(supportRevitVersionModel.RevitServerVersion);
@@ -64,11 +64,11 @@ namespace JALLATIX.Collaborate.Installation.UI
             this._combox_rvtServer.SelectedIndex = 0;
             if (!GlobalManager.PurchaseFeature && !GlobalManager.IsSaasClient)
             {
-                this._checkBox_installServer.IsChecked = new bool?(true);
+                this._checkBox_installServer.IsChecked = true;
             }
             else
             {
-                this._checkBox_installServer.IsChecked = new bool?(false);
+                this._checkBox_installServer.IsChecked = false;
                 this._run_modelSrvVersion.Text = GlobalManager.ModelSrvVersion;
                 try
                 {
@@ -120,8 +120,7 @@ namespace JALLATIX.Collaborate.Installation.UI
         /// </summary>
         private async void _btn_install_Click(object sender, RoutedEventArgs e)
         {
-            bool flag = await this.CheckData();
-            if (flag)
+            if (await this.CheckData())
             {
                 this._stack_loading.Visibility = Visibility.Visible;
                 if (this.InstallEvent != null)
@@ -137,48 +136,43 @@ namespace JALLATIX.Collaborate.Installation.UI
         /// </summary>
         private async Task<bool> CheckData()
         {
-            bool flag = this._checkBox_installXTClient.IsChecked.Value ||
-                        this._checkBox_installServer.IsChecked.Value;
-            bool flag2;
-            if (!flag)
+            bool result;
+            if (!(this._checkBox_installXTClient.IsChecked.Value ||
+                  this._checkBox_installServer.IsChecked.Value))
             {
-                flag2 = false;
+                result = false;
             }
             else
             {
-                flag = this._checkBox_installServer.IsChecked.Value && !this.IsAdministrator();
-                if (flag)
+                if (this._checkBox_installServer.IsChecked.Value && !this.IsAdministrator())
                 {
                     WindowUtil.CustomMessageBoxWindow("安装模型协作服务需要服务器需要管理员权限，请以管理员身份运行安装程序！", null);
-                    flag2 = false;
+                    result = false;
                 }
                 else
                 {
-                    flag = this._checkBox_installServer.IsChecked.Value &&
-                           string.IsNullOrEmpty(this._textBox_storageDir.Text);
-                    if (flag)
+                    if (this._checkBox_installServer.IsChecked.Value &&
+                        string.IsNullOrEmpty(this._textBox_storageDir.Text))
                     {
                         WindowUtil.CustomMessageBoxWindow("请选择模型协作服务项目数据目录！", null);
-                        flag2 = false;
+                        result = false;
                     }
                     else
                     {
                         // Only the exact text "c:\" is refused, in any letter case. Other roots
                         // and subfolders pass this check.
-                        flag = this._checkBox_installServer.IsChecked.Value && this._textBox_storageDir.Text.ToLower() == "c:\\";
-                        if (flag)
+                        if (this._checkBox_installServer.IsChecked.Value && this._textBox_storageDir.Text.ToLower() == "c:\\")
                         {
                             WindowUtil.CustomMessageBoxWindow("模型协作服务项目数据目不可选择C盘根目录！", null);
-                            flag2 = false;
+                            result = false;
                         }
                         else
                         {
-                            flag = this._checkBox_installServer.IsChecked.Value &&
-                                   string.IsNullOrEmpty(this._textBox_installDir.Text);
-                            if (flag)
+                            if (this._checkBox_installServer.IsChecked.Value &&
+                                string.IsNullOrEmpty(this._textBox_installDir.Text))
                             {
                                 WindowUtil.CustomMessageBoxWindow("请选择模型协作服务安装目录！", null);
-                                flag2 = false;
+                                result = false;
                             }
                             else
                             {
@@ -188,73 +182,66 @@ namespace JALLATIX.Collaborate.Installation.UI
                                     // because it receives them. A failed check returns false here,
                                     // and this method shows no message of its own.
                                     bool checkResult = await ProcessExecutor.SimpleCheck(
-                                        (Func<ProcessExecutor.ProcessCheckResult>)(() => ProcessCheck.SystemCheckForRS(
+                                        () => ProcessCheck.SystemCheckForRS(
                                             this._textBox_installDir.Text, this._textBox_storageDir.Text,
                                             this._textBox_installDir.Text, string.Empty,
-                                            (RevitServerVersion)this._combox_rvtServer.SelectedValue)), false,
+                                            (RevitServerVersion)this._combox_rvtServer.SelectedValue), false,
                                         string.Empty, true, null);
-                                    flag = !checkResult;
-                                    if (flag)
+                                    if (!checkResult)
                                     {
-                                        flag2 = false;
-                                        return flag2;
+                                        return false;
                                     }
                                 }
 
-                                flag = this._checkBox_installXTClient.IsChecked.Value &&
-                                       string.IsNullOrEmpty(this._textBox_installDir.Text);
-                                if (flag)
+                                if (this._checkBox_installXTClient.IsChecked.Value &&
+                                    string.IsNullOrEmpty(this._textBox_installDir.Text))
                                 {
                                     WindowUtil.CustomMessageBoxWindow("请选择模型协作客户端安装目录！", null);
-                                    flag2 = false;
+                                    result = false;
                                 }
                                 else
                                 {
                                     // A client install needs both the installed flag and a
                                     // non-blank Autodesk version.
-                                    flag = this._checkBox_installXTClient.IsChecked.Value &&
-                                           (!GlobalManager.AutodeskIsInstalled ||
-                                            string.IsNullOrWhiteSpace(GlobalManager.AutodeskVersion));
-                                    if (flag)
+                                    if (this._checkBox_installXTClient.IsChecked.Value &&
+                                        (!GlobalManager.AutodeskIsInstalled ||
+                                         string.IsNullOrWhiteSpace(GlobalManager.AutodeskVersion)))
                                     {
                                         WindowUtil.CustomMessageBoxWindow("请先安装Autodesk Revit插件！", null);
-                                        flag2 = false;
+                                        result = false;
                                     }
                                     else
                                     {
-                                        flag = this._checkBox_agreeInstall.IsChecked == false;
-                                        if (flag)
+                                        if (this._checkBox_agreeInstall.IsChecked == false)
                                         {
                                             WindowUtil.CustomMessageBoxWindow("请先阅读并同意示例公司 软件许可协议！", null);
-                                            flag2 = false;
+                                            result = false;
                                         }
                                         else
                                         {
                                             // This file is checked whichever boxes are selected.
                                             // The install folder must hold the server app even for
                                             // a client-only install.
-                                            flag = !File.Exists(Path.Combine(this._textBox_installDir.Text,
-                                                "JALLATIX.Collaborate.Server.ServerApp.exe"));
-                                            if (flag)
+                                            if (!File.Exists(Path.Combine(this._textBox_installDir.Text,
+                                                "JALLATIX.Collaborate.Server.ServerApp.exe")))
                                             {
                                                 WindowUtil.CustomMessageBoxWindow("模型协作服务安装目录下不存在“JALLATIX.Collaborate.Server.ServerApp.exe”，请选择服务安装包目录下启动文件所在目录！", null);
-                                                flag2 = false;
+                                                result = false;
                                             }
                                             else
                                             {
-                                                flag = this._checkBox_installXTClient.IsChecked.Value &&
-                                                       (!File.Exists(Path.Combine(this._textBox_installDir.Text,
-                                                            "ModelSyncPlugin.dll")) ||
-                                                        !File.Exists(Path.Combine(this._textBox_installDir.Text,
-                                                            "FileSys.Client.dll")));
-                                                if (flag)
+                                                if (this._checkBox_installXTClient.IsChecked.Value &&
+                                                    (!File.Exists(Path.Combine(this._textBox_installDir.Text,
+                                                         "ModelSyncPlugin.dll")) ||
+                                                     !File.Exists(Path.Combine(this._textBox_installDir.Text,
+                                                         "FileSys.Client.dll"))))
                                                 {
                                                     WindowUtil.CustomMessageBoxWindow("模型协作客户端安装目录下不存在应用程序“ModelSyncPlugin.dll / FileSys.Client.dll”，请选择模型协作客户端应用程序所在目录！", null);
-                                                    flag2 = false;
+                                                    result = false;
                                                 }
                                                 else
                                                 {
-                                                    flag2 = true;
+                                                    result = true;
                                                 }
                                             }
                                         }
@@ -266,7 +253,7 @@ namespace JALLATIX.Collaborate.Installation.UI
                 }
             }
 
-            return flag2;
+            return result;
         }
 
         /// <summary>
@@ -289,19 +276,8 @@ namespace JALLATIX.Collaborate.Installation.UI
             {
                 // The box must be both checked and enabled. A checked but disabled box counts as
                 // not installing.
-                bool flag = this._checkBox_installServer.IsChecked.Value &&
-                            this._checkBox_installServer.IsEnabled;
-                bool result;
-                if (flag)
-                {
-                    result = true;
-                }
-                else
-                {
-                    result = false;
-                }
-
-                return result;
+                return this._checkBox_installServer.IsChecked.Value &&
+                       this._checkBox_installServer.IsEnabled;
             }
         }
 
@@ -314,27 +290,9 @@ namespace JALLATIX.Collaborate.Installation.UI
             {
                 // Only the version value 80 can give true. Any other selection returns false, even
                 // with the server box checked and enabled.
-                bool flag = this.RevitServerVersion == 80;
-                bool result;
-                if (flag)
-                {
-                    bool flag2 = this._checkBox_installServer.IsChecked.Value &&
-                                 this._checkBox_installServer.IsEnabled;
-                    if (flag2)
-                    {
-                        result = true;
-                    }
-                    else
-                    {
-                        result = false;
-                    }
-                }
-                else
-                {
-                    result = false;
-                }
-
-                return result;
+                return this.RevitServerVersion == 80 &&
+                       this._checkBox_installServer.IsChecked.Value &&
+                       this._checkBox_installServer.IsEnabled;
             }
         }
 
@@ -445,21 +403,18 @@ namespace JALLATIX.Collaborate.Installation.UI
         {
             // Placement is Left at rest, as set in XAML. A click opens the tooltip at Top, and
             // MouseLeave restores Left.
-            bool flag = this._toolTip.Placement == System.Windows.Controls.Primitives.PlacementMode.Left;
-            if (flag)
+            if (this._toolTip.Placement == System.Windows.Controls.Primitives.PlacementMode.Left)
             {
                 this._toolTip.Placement = System.Windows.Controls.Primitives.PlacementMode.Top;
             }
 
-            bool flag2 = !this._toolTip.IsOpen;
-            if (flag2)
+            if (!this._toolTip.IsOpen)
             {
                 this._toolTip.IsOpen = true;
             }
             else
             {
-                bool isOpen = this._toolTip.IsOpen;
-                if (isOpen)
+                if (this._toolTip.IsOpen)
                 {
                     this._toolTip.IsOpen = false;
                 }
@@ -468,8 +423,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 
         private void _textBlock_sm_MouseLeave(object sender, MouseEventArgs e)
         {
-            bool flag = this._toolTip.IsOpen;
-            if (flag)
+            if (this._toolTip.IsOpen)
             {
                 this._toolTip.IsOpen = false;
                 this._toolTip.Placement = System.Windows.Controls.Primitives.PlacementMode.Left;
@@ -480,12 +434,10 @@ namespace JALLATIX.Collaborate.Installation.UI
         {
             // The null guard covers Checked firing while InitializeComponent is still building the
             // control.
-            bool flag = this._checkBox_installServer != null;
-            if (flag)
+            if (this._checkBox_installServer != null)
             {
                 // The install button is enabled only while the install-folder picker is visible.
-                bool flag2 = this._textBlock_selInstallDir.Visibility == Visibility.Visible;
-                if (flag2)
+                if (this._textBlock_selInstallDir.Visibility == Visibility.Visible)
                 {
                     this._btn_install.IsEnabled = true;
                 }
@@ -494,8 +446,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 
         private void _checkBox_agreeInstall_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool flag = this._checkBox_installServer != null;
-            if (flag)
+            if (this._checkBox_installServer != null)
             {
                 // Unchecking the agreement always disables install.
                 this._btn_install.IsEnabled = false;
@@ -505,11 +456,9 @@ namespace JALLATIX.Collaborate.Installation.UI
         private void _checkBox_installServer_Checked(object sender, RoutedEventArgs e)
         {
             // Same guard and visibility rule as the agreement handler.
-            bool flag = this._checkBox_installServer != null;
-            if (flag)
+            if (this._checkBox_installServer != null)
             {
-                bool flag2 = this._textBlock_selInstallDir.Visibility == Visibility.Visible;
-                if (flag2)
+                if (this._textBlock_selInstallDir.Visibility == Visibility.Visible)
                 {
                     this._btn_install.IsEnabled = true;
                 }

@@ -26,8 +26,7 @@ namespace JALLATIX.Collaborate.Installation.UI
         /// </summary>
         private void _textBlock_log_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            bool flag = string.IsNullOrWhiteSpace(this._logPath);
-            if (flag)
+            if (string.IsNullOrWhiteSpace(this._logPath))
             {
                 WindowUtil.CustomMessageBoxWindow("无效的日志！", null);
             }

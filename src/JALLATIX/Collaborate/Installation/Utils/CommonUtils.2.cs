@@ -23,14 +23,14 @@ namespace JALLATIX.Collaborate.Installation.Utils
 		/// </summary>
 		public static bool IsRunCollaborateApp()
 		{
-			string processName = Path.GetFileNameWithoutExtension("JALLATIX.Collaborate.ClientApp.exe");
+			string processName = Path.GetFileNameWithoutExtension(Constant.OriXTClientExeName);
 			Process[] processesByName = Process.GetProcessesByName(processName);
 			return processesByName.Length != 0;
 		}
 
 		public static bool IsRunCollaborateModelServerApp()
 		{
-			string processName = Path.GetFileNameWithoutExtension("JALLATIX.Collaborate.ModelServerApp.exe");
+			string processName = Path.GetFileNameWithoutExtension(Constant.OriXTModelServerMgrExeName);
 			Process[] processesByName = Process.GetProcessesByName(processName);
 			return processesByName.Length != 0;
 		}

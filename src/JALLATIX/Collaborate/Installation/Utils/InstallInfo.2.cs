@@ -67,7 +67,7 @@ namespace JALLATIX.Collaborate.Installation.Utils
                 {
                     // For example, "D:\Apps" with "协同大师V2.1" gives
                     // "D:\Apps\协同大师V2.1\TeamworkMaster.exe".
-                    return Path.Combine(Path.Combine(InstallPath, XTClientInstallDirName), "TeamworkMaster.exe");
+                    return Path.Combine(Path.Combine(InstallPath, XTClientInstallDirName), Constant.XTClientExeName);
                 }
                 return "";
             }
@@ -79,7 +79,7 @@ namespace JALLATIX.Collaborate.Installation.Utils
             {
                 if (!string.IsNullOrEmpty(XTModelServerInstallDirName))
                 {
-                    return Path.Combine(Path.Combine(InstallPath, XTModelServerInstallDirName), "ModelServiceManager.exe");
+                    return Path.Combine(Path.Combine(InstallPath, XTModelServerInstallDirName), Constant.XTModelServerMgrExeName);
                 }
                 return "";
             }
