@@ -49,7 +49,7 @@ public class HWInstallProcessTests : IClassFixture<PackageServerFixture>
         string dest = TempDir();
         Directory.CreateDirectory(Path.Combine(dest, "app"));
         File.WriteAllText(Path.Combine(dest, "app", "readme.txt"), "version=4");
-        ProductPackageDownloadService.unZupfile(downloaded.Item3, dest);
+        ProductPackageDownloadService.UnZipFile(downloaded.Item3, dest);
         var revit = new HWInstallProcess.Revit.Revit(Path.Combine(dest, "app"));
         Assert.True(revit.DetectVersion(out string version));
         Assert.Equal("5", version);

@@ -144,7 +144,7 @@ namespace HWInstallProcess.api
         /// <summary>
         /// 解压到目标目录，覆盖已存在的文件
         /// </summary>
-        public static void unZupfile(string zipFile, string destDir)
+        public static void UnZipFile(string zipFile, string destDir)
         {
             using (ZipArchive archive = ZipFile.OpenRead(zipFile))
             {

@@ -38,20 +38,20 @@ namespace JALLATIX.Collaborate.Installation
                 }
                 if (arg.StartsWith("-curDir="))
                 {
-                    Parse_currDir(arg);
+                    Parse_curDir(arg);
                     continue;
                 }
-                if (arg.StartsWith("-productId=") == true)
+                if (arg.StartsWith("-productId="))
                 {
                     Parse_productId(arg);
                     continue;
                 }
-                if (arg.StartsWith("-userId=") == true)
+                if (arg.StartsWith("-userId="))
                 {
                     Parse_userId(arg);
                     continue;
                 }
-                if (arg.StartsWith("-domainName=") == true)
+                if (arg.StartsWith("-domainName="))
                 {
                     Parse_domainName(arg);
                     continue;
@@ -68,15 +68,15 @@ namespace JALLATIX.Collaborate.Installation
             type = arg.Substring("-type=".Length);
         }
 
-        private void Parse_currDir(string arg)
+        private void Parse_curDir(string arg)
         {
             string dirpath = arg.Substring("-curDir=".Length);
             // One quote is stripped from each end: "\"C:\\A B\"" becomes C:\A B.
-            if (true == dirpath.EndsWith("\""))
+            if (dirpath.EndsWith("\""))
             {
                 dirpath = dirpath.Substring(0, dirpath.Length-1);
             }
-            if (true == dirpath.StartsWith("\""))
+            if (dirpath.StartsWith("\""))
             {
                 dirpath=dirpath.Substring(1, dirpath.Length-1);
             }

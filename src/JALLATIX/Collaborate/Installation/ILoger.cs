@@ -6,7 +6,7 @@ namespace JALLATIX.Collaborate.Installation
     {
         void Log(string txt);
 
-        void Warnning(string warnning, string detail = null);
+        void Warning(string warning, string detail = null);
 
         void Error(string error, string detail = null);
 

@@ -17,7 +17,7 @@ namespace JALLATIX.Collaborate.Installation
     /// </summary>
     public class InstallApp 
     {
-        #region Public Propreties \ Operation Interface
+        #region Public Properties \ Operation Interface
         private List<InstallCheckEnum> SetUpInstallChecks { get; set; }
         private List<string> SetupArgs { get; set; }
         private CommandLineArgsInfo CommandLineArgsInfo { get; set; }
@@ -53,7 +53,7 @@ namespace JALLATIX.Collaborate.Installation
             InstallMode = installMode;
         }
 
-        public void ParesSetUpArgs(string[] args)
+        public void ParseSetUpArgs(string[] args)
         {
             SetupArgs = new List<string>();
             SetupArgs.AddRange(args);

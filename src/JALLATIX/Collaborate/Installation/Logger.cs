@@ -19,14 +19,14 @@ namespace JALLATIX.Collaborate.Installation
             WriteLine(txt, false);
             WriteToFile(txt);
         }
-        public void Warnning(string warnning, string detail = null)
+        public void Warning(string warning, string detail = null)
         {
-            WriteLine(warnning, true);
+            WriteLine(warning, true);
             // Without a detail only the warning line is written.
             if (detail == null) return;
             // "Detail:" is 7 characters, so PadLeft(8) adds one leading space; "Error:" gets two.
             WriteLine("Detail:".PadLeft(8, ' ') + detail, false);
-            WriteToFile(warnning + "Detail:".PadLeft(8, ' ') + detail);
+            WriteToFile(warning + "Detail:".PadLeft(8, ' ') + detail);
         }
         public void Error(string error, string detail = null)
         {

@@ -281,7 +281,7 @@ namespace JALLATIX.Collaborate.Installation
             {
                 try
                 {
-                    HWInstallProcess.api.ProductPackageDownloadService.unZupfile(zipSource, dest);
+                    HWInstallProcess.api.ProductPackageDownloadService.UnZipFile(zipSource, dest);
                     return true;
                 }
                 catch (Exception e)

@@ -119,7 +119,7 @@ namespace JALLATIX.Collaborate.Installation
             HWLog.Info("args:" + string.Join(",", args.Select(arg => arg != null && arg.StartsWith("-token=", StringComparison.OrdinalIgnoreCase) ? "-token=******" : arg)));
 
             InstallApp installApp = InstallApp.GetInstance();
-            installApp.ParesSetUpArgs(args);
+            installApp.ParseSetUpArgs(args);
             installApp.SetMode(Utils.InstallMode.INSTALL);
             foreach (var item in args)
             {
@@ -163,7 +163,7 @@ namespace JALLATIX.Collaborate.Installation
 
 
             }
-            if (GlobalObj.ApplyEncryptionComfig && HWLog.LogPath != null && File.Exists(HWLog.LogPath))
+            if (GlobalObj.ApplyEncryptionConfig && HWLog.LogPath != null && File.Exists(HWLog.LogPath))
                 HWLog.EncryptHWLog(HWLog.LogPath);
             try
             {
@@ -171,7 +171,7 @@ namespace JALLATIX.Collaborate.Installation
             }
             finally
             {
-                if (GlobalObj.ApplyEncryptionComfig)
+                if (GlobalObj.ApplyEncryptionConfig)
                 {
                     string curFile = InstallApp.GetInstance().GetInstallPath() + "\\logs\\install\\" + DateTime.Now.ToString("yyyyMMdd") + ".log";
                     if (File.Exists(curFile))

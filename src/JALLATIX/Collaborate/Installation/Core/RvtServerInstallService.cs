@@ -49,7 +49,7 @@ namespace JALLATIX.Collaborate.Installation.Core
                 }
                 InstallingEvent?.Invoke("正在安装模型服务端管理程序, 请稍后...");
                 string dest = Path.Combine(installDir, InstallInfo.Instance.XTModelServerInstallDirName ?? Constant.RevitServerModelMgrDirName);
-                await Task.Run(() => ProductPackageDownloadService.unZupfile(modelServerMgrZip.Item3, dest));
+                await Task.Run(() => ProductPackageDownloadService.UnZipFile(modelServerMgrZip.Item3, dest));
                 ProductInstallLogFactory.Instance.WriteInstallClientLog(modelServerMgrZip.Item1, modelServerMgrZip.Item2.version);
                 InstallFinishedEvent?.Invoke(true, "", logPath, component);
             }
@@ -68,7 +68,7 @@ namespace JALLATIX.Collaborate.Installation.Core
             return Task.Run(() =>
             {
                 string dir = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(zip));
-                ProductPackageDownloadService.unZupfile(zip, dir);
+                ProductPackageDownloadService.UnZipFile(zip, dir);
                 string setup = Directory.GetFiles(dir, "setup.exe", SearchOption.AllDirectories).First();
                 using (Process process = Process.Start(setup, $"/q \"{storageDir}\""))
                 {

@@ -5,6 +5,6 @@ namespace JALLATIX.Collaborate.Installation.Core
         /// <summary>
         /// 显卡驱动的下载页面
         /// </summary>
-        public static string DownloadDriectUrl => "https://www.nvidia.cn/Download/index.aspx";
+        public static string DownloadDriverUrl => "https://www.nvidia.cn/Download/index.aspx";
     }
 }

@@ -22,7 +22,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 			{
 				// Opens the driver page through the shell's default handler. Any failure, such as
 				// a missing browser association, is ignored.
-				var url = X_Strings.DownloadDriectUrl;
+				var url = X_Strings.DownloadDriverUrl;
 				Process.Start(url);
 			}
 			catch { }

@@ -7,7 +7,7 @@ namespace JALLATIX.Collaborate.Installation.Yun2Revit
         /// <summary>
         /// 是否加密安装日志
         /// </summary>
-        public static bool ApplyEncryptionComfig { get; set; }
+        public static bool ApplyEncryptionConfig { get; set; }
 
         /// <summary>
         /// 本安装程序管理的产品
