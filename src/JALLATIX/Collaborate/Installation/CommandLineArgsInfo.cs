@@ -25,7 +25,7 @@ namespace JALLATIX.Collaborate.Installation
             {
                 // Only the first argument seen while IsCheck is false is logged; the flag then
                 // stays set.
-                if (Installer.Instance.IsCheck == false)
+                if (!Installer.Instance.IsCheck)
                 {
                     Installer.Instance.IsCheck = true;
                     Logger.Instance.Log(arg);

@@ -55,17 +55,17 @@ namespace JALLATIX.Collaborate.Installation
             DirectoryInfo di = new DirectoryInfo(Config.UserRevitReleaseDir);
             if (di.Exists)
             {
-                string fileName1 = "ProjectData.json";
-                string fileName2 = "RevitSyncCloudConfig.json";
+                string projectDataFileName = "ProjectData.json";
+                string syncConfigFileName = "RevitSyncCloudConfig.json";
                 foreach (DirectoryInfo item in di.GetDirectories())
                 {
-                    FileInfo[] fis = item.GetFiles(fileName1, SearchOption.TopDirectoryOnly);
+                    FileInfo[] fis = item.GetFiles(projectDataFileName, SearchOption.TopDirectoryOnly);
                     if (fis.Length > 0)
                     {
                         return fis[0].FullName;
                     }
 
-                    fis = item.GetFiles(fileName2, SearchOption.AllDirectories);
+                    fis = item.GetFiles(syncConfigFileName, SearchOption.AllDirectories);
                     if (fis.Length > 0)
                     {
                         foreach (FileInfo info in fis)

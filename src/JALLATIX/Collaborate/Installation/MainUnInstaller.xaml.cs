@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 using System.Windows;
 using System.Windows.Controls;
 using JALLATIX.Collaborate.Installation.Utils;
@@ -33,7 +31,7 @@ namespace JALLATIX.Collaborate.Installation
                 _uiConfirm.SetProduct(productId);
             };
 
-            _uiConfirm.UnstalledEvent += delegate (bool uninstallXT, bool uninstallXTServer)
+            _uiConfirm.UninstalledEvent += delegate (bool uninstallXT, bool uninstallXTServer)
             {
                 _uiConfirm.Visibility = Visibility.Collapsed;
                 _uiFinish.Visibility = Visibility.Visible;
@@ -55,7 +53,7 @@ namespace JALLATIX.Collaborate.Installation
         }
 
         //Confirm
-        private void _uiConfirm_UnstalledEvent(bool uninstallXT, bool uninstallXTServer)
+        private void _uiConfirm_UninstalledEvent(bool uninstallXT, bool uninstallXTServer)
         {
             _uiConfirm.Visibility = Visibility.Collapsed;
             _uiFinish.Visibility = Visibility.Visible;

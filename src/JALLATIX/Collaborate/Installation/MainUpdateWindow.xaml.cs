@@ -72,7 +72,7 @@ namespace JALLATIX.Collaborate.Installation
             {
                 int productid = tuple.Item1;
                 string branch = tuple.Item3;
-                IProductPackageDownload downloadService = CreatePackageDownloadService1();
+                IProductPackageDownload downloadService = CreatePackageDownloadService();
                 downloadService.DownloadEvent += DownloadService_DownloadEvent;
                 downloadService.InitDownloadService(tuple.Item2, branch, 1024 * 10, GetInstallDir(productid.ToString()));
                 productPackageDownloads.Add(productid, downloadService);
@@ -96,27 +96,24 @@ namespace JALLATIX.Collaborate.Installation
                 //可以知道是云于中的某些产品
                 if (GlobalObj.ProductDic.ContainsKey((uint)info.Item1))
                 {
-                    string productName = "";
-                    int westfive = 0;
-
-                    westfive = info.Item1;
-                    productName = GlobalObj.DELETE_PRODUCTS_DICTIONARY[(uint)info.Item1];
+                    int productId = info.Item1;
+                    string productName = GlobalObj.DELETE_PRODUCTS_DICTIONARY[(uint)info.Item1];
 
                     //Format Update Version NodeID
                     string updateVersion = info.Item2.version;
                     if (updateVersion.Contains("."))
                     {
-                        string s = updateVersion.Substring(updateVersion.LastIndexOf(".") + 1);
-                        if (long.TryParse(s, out long ss))
-                            updateVersion = ss.ToString();
+                        string buildNumber = updateVersion.Substring(updateVersion.LastIndexOf(".") + 1);
+                        if (long.TryParse(buildNumber, out long number))
+                            updateVersion = number.ToString();
                     }
                     long serverVersion = long.Parse(updateVersion);
                     if (serverVersion > localVersion)
                     {
                         poweredUp = PoweredUp(productName, poweredUp);
-                        string dirName = westfive.ToString();
+                        string dirName = productId.ToString();
                         string ftpDir = GetInstallDir(dirName) + @"\" + info.Item3;
-                        ftpAllInstallFileFtpDir.Add(westfive, ftpDir);
+                        ftpAllInstallFileFtpDir.Add(productId, ftpDir);
                     }
                     else if (serverVersion < localVersion)
                     {
@@ -162,7 +159,7 @@ namespace JALLATIX.Collaborate.Installation
                     }
                 }
             }
-            if (poweredUp == false)
+            if (!poweredUp)
             {
                 InstallSuccess = true;
                 HWLog.Info("升级完成了，现在可以关闭更新窗口了");
@@ -183,7 +180,7 @@ namespace JALLATIX.Collaborate.Installation
                     _packageTotalSize = downloadService.ProductSize;
                     _packageTotalSize = downloadService.DownloadInstallPackage(kvPair.Value, fileName, out downloadPath, out string message);
                     HWLog.Info($"下载完毕，共用时{DateTime.Now - dtNow}");
-                    if (downloadService.RemoteFileDirExist == false)
+                    if (!downloadService.RemoteFileDirExist)
                     {
                         HWLog.InstallLog("Path does not exist, " + kvPair.Value);
                         continue;
@@ -220,9 +217,9 @@ namespace JALLATIX.Collaborate.Installation
                         HWLog.InstallLog("ZipExtract Failed,please find out the reason.");
                     }
                 }
-                if (InstallSuccess == true)
+                if (InstallSuccess)
                     Close();
-                if (InstallSuccess == false)
+                if (!InstallSuccess)
                 {
                     HWLog.Log("安装更新失败");
                     _textBlock_install.Text = "安装包下载安装失败";
@@ -275,9 +272,7 @@ namespace JALLATIX.Collaborate.Installation
         /// <returns></returns>
         private async Task<bool> ExtractToDirectoryAsync(string zipSource, string dest)
         {
-#pragma warning disable 4014
-            bool rsult = await Task.Run(() =>
-#pragma warning restore 4014
+            bool result = await Task.Run(() =>
             {
                 try
                 {
@@ -290,21 +285,19 @@ namespace JALLATIX.Collaborate.Installation
                     return false;
                 }
             });
-            return rsult;
+            return result;
         }
 
         //创建下载产品包的服务对象
-        private IProductPackageDownload CreatePackageDownloadService1()
+        private IProductPackageDownload CreatePackageDownloadService()
         {
             return new ProductPackageDownloadService(Config.ServerDomain4Install, Config.AccessKeyId, Config.AESKey);
         }
 
         //获取相应的路径
-        private string GetInstallDir(string version)
+        private string GetInstallDir(string productId)
         {
-            string s = _updateDir + version;
-            var d = new DirectoryInfo(s);
-            return d.Name;
+            return new DirectoryInfo(_updateDir + productId).Name;
         }
 
         //观察

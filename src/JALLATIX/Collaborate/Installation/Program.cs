@@ -95,7 +95,7 @@ namespace JALLATIX.Collaborate.Installation
                 Constant.Instance.ClientVersion = XTPackageDownloadServerFactory.Instance.LatestVersion(Constant.XTProductID, ServerInfoConfig.Instance.CommonServerDomain);
                 Constant.Instance.ModelSrvVersion = XTPackageDownloadServerFactory.Instance.LatestVersion(Constant.XTModelServerProductID, ServerInfoConfig.Instance.CommonServerDomain);
                 MainWindow united = new MainWindow();
-                if (FluentInstall.FluentMode == false)
+                if (!FluentInstall.FluentMode)
                     united.ShowDialog();              
             });
         }
@@ -238,7 +238,7 @@ namespace JALLATIX.Collaborate.Installation
                 try
                 {
                     MainUnInsWindow mainUnInsWindow = new MainUnInsWindow(productId);
-                    if (FluentInstall.FluentMode == false)
+                    if (!FluentInstall.FluentMode)
                         mainUnInsWindow.ShowDialog();
                     HWLog.UnInstall("卸载界面开启");
 

@@ -55,8 +55,8 @@ namespace JALLATIX.Collaborate.Installation.Core
                         if (_isClear)
                         {
                             //解压包
-                            var _isSuccess1 = await this.ExtractToDirectoryAsync(xtZip, ConstResource.AddinPath(installDir));
-                            if (_isSuccess1 == false)
+                            var _isSuccess = await this.ExtractToDirectoryAsync(xtZip, ConstResource.AddinPath(installDir));
+                            if (!_isSuccess)
                             {
                                 MessageBox.Show("协同模型的服务安装包解压异常。");
                                 return false;
@@ -100,10 +100,10 @@ namespace JALLATIX.Collaborate.Installation.Core
             // Example: dirPath C:/A B/plugins gives "'C:\A B\plugins\file_check\filecheck.exe'
             // 'C:\A B\plugins' -Force" once the slashes are replaced; the quotes keep each path whole.
             var strPS1 = "'" + dirPath + "/file_check/filecheck.exe' '" + dirPath + "' -Force";
-            var _s = strPS1.Replace("/", "\\");
-            DataGridConstResource.GetCommonPublishApi().WriteLogAsync(DataGridConstResource.Addkey_APP, "AddSecurityControl2Folder Write _s：" + _s);
-            PowerShellHelper.Execute4SyncIgnoreCmdOutput("filecheck.exe", new string[] { "" }, _s);
-            DataGridConstResource.GetCommonPublishApi().WriteLogAsync(DataGridConstResource.Addkey_APP, "AddSecurityControl2Folder Write End：" + _s);
+            var _command = strPS1.Replace("/", "\\");
+            DataGridConstResource.GetCommonPublishApi().WriteLogAsync(DataGridConstResource.Addkey_APP, "AddSecurityControl2Folder Write _command：" + _command);
+            PowerShellHelper.Execute4SyncIgnoreCmdOutput("filecheck.exe", new string[] { "" }, _command);
+            DataGridConstResource.GetCommonPublishApi().WriteLogAsync(DataGridConstResource.Addkey_APP, "AddSecurityControl2Folder Write End：" + _command);
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace JALLATIX.Collaborate.Installation.Core
                         {
                             // Only file entries are written; their parent folders are created
                             // below.
-                            if (entry.IsDirectory() == false)
+                            if (!entry.IsDirectory())
                             {
                                 // GetFullPath collapses ".." first, so an entry "..\x.dll"
                                 // resolves outside the root and is rejected.
@@ -144,7 +144,7 @@ namespace JALLATIX.Collaborate.Installation.Core
                                     throw new IOException("压缩包条目路径超出解压目录：" + entry.FullName);
                                 }
                                 FileInfo fileinfo = new FileInfo(_target);
-                                if (false == fileinfo.Directory.Exists)
+                                if (!fileinfo.Directory.Exists)
                                 {
                                     fileinfo.Directory.Create();
                                 }

@@ -36,27 +36,20 @@ namespace JALLATIX.Collaborate.Installation.Themes
         /// </summary>
         static ImageButton()
         {
-            FrameworkPropertyMetadata frameworkPropertyMetadata = new FrameworkPropertyMetadata(null);
             ImageButton.ImageProperty =
                 DependencyProperty.Register(nameof(Image), typeof(ImageSource), typeof(ImageButton),
-                    frameworkPropertyMetadata);
+                    new FrameworkPropertyMetadata(null));
             // Defaults are Image null, opacity 1.0, and width and height 20.0.
             // AffectsParentMeasure makes any change re-run the parent's measure pass.
-            FrameworkPropertyMetadata
-                frameworkPropertyMetadata2 =
-                    new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.AffectsParentMeasure);
             ImageButton.BackgroundOpacityProperty = DependencyProperty.Register(nameof(BackgroundOpacity),
-                typeof(double), typeof(ImageButton), frameworkPropertyMetadata2);
-            FrameworkPropertyMetadata
-                frameworkPropertyMetadata3 =
-                    new FrameworkPropertyMetadata(20.0, FrameworkPropertyMetadataOptions.AffectsParentMeasure);
+                typeof(double), typeof(ImageButton),
+                new FrameworkPropertyMetadata(1.0, FrameworkPropertyMetadataOptions.AffectsParentMeasure));
             ImageButton.ImageWidthProperty = DependencyProperty.Register(nameof(ImageWidth), typeof(double),
-                typeof(ImageButton), frameworkPropertyMetadata3);
-            FrameworkPropertyMetadata
-                frameworkPropertyMetadata4 =
-                    new FrameworkPropertyMetadata(20.0, FrameworkPropertyMetadataOptions.AffectsParentMeasure);
+                typeof(ImageButton),
+                new FrameworkPropertyMetadata(20.0, FrameworkPropertyMetadataOptions.AffectsParentMeasure));
             ImageButton.ImageHeightProperty = DependencyProperty.Register(nameof(ImageHeight), typeof(double),
-                typeof(ImageButton), frameworkPropertyMetadata4);
+                typeof(ImageButton),
+                new FrameworkPropertyMetadata(20.0, FrameworkPropertyMetadataOptions.AffectsParentMeasure));
         }
 
         /// <summary>

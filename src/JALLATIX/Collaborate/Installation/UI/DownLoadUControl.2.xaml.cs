@@ -37,7 +37,7 @@ namespace JALLATIX.Collaborate.Installation.UI
         /// message box. Finishing happens either directly through InstallFinishedEvent or later
         /// through the server installer's own event.
         /// </summary>
-        public async void StartDownLoad(bool installXTClient, bool installRevitServer1, bool installRevitModelServer, string installDir, int revitServerVersion, string revitServerStorageDir)
+        public async void StartDownLoad(bool installXTClient, bool installRevitServer, bool installRevitModelServer, string installDir, int revitServerVersion, string revitServerStorageDir)
         {
             _installXTClient = installXTClient;
             try
@@ -57,7 +57,7 @@ namespace JALLATIX.Collaborate.Installation.UI
                     // The versioned service is used only when both server flags are set. Otherwise
                     // the manager service is still created, even when no server install was asked
                     // for; its size then counts as 0.
-                    if (installRevitModelServer && installRevitServer1)
+                    if (installRevitModelServer && installRevitServer)
                     {
                         xtRevitMgrDownloadService = XTPackageDownloadServerFactory.Instance.GetService(revitServerVersion, "", ServerInfoConfig.Instance.CommonServerDomain);
                     }

@@ -153,7 +153,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 		/// </summary>
 		/// <param name="installXtClient"></param>
 		/// <param name="installDir"></param>
-		public async void StartDownLoad(bool installXtClient, bool installRevitServer1, bool installRevitModelServer, string installDir, int revitServerVersion, string revitServerStorageDir)
+		public async void StartDownLoad(bool installXtClient, bool installRevitServer, bool installRevitModelServer, string installDir, int revitServerVersion, string revitServerStorageDir)
 		{
 			_installXTClient = installXtClient;
 			// Three attempts in all, with a one-second wait after each null result, the last one
@@ -176,7 +176,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 			}
 			// The client package is entry 0; the server package is taken from entry 1, and only when
 			// the list has at least two entries.
-			if ((installRevitServer1 || installRevitModelServer) && _XTZipInfos != null && _XTZipInfos.Count >= 2)
+			if ((installRevitServer || installRevitModelServer) && _XTZipInfos != null && _XTZipInfos.Count >= 2)
 			{
 				_xtRevitServerZipInfo = _XTZipInfos[1];
 			}
@@ -215,7 +215,7 @@ namespace JALLATIX.Collaborate.Installation.UI
                     _run_totalSize.Text = "";//初始化显示文件大小
                 }
 
-                if (installRevitServer1 || installRevitModelServer)
+                if (installRevitServer || installRevitModelServer)
 				{
 					var package = _xtRevitServerZipInfo.Item2;
 					// A missing package record gives a size of 0.

@@ -51,10 +51,10 @@ namespace JALLATIX.Collaborate.Installation.UI
             this._checkBox_installXTClient.IsChecked = true;
             this._run_clientVersion.Text = GlobalManager.ClientVersion;
             // Versions are sorted newest first, so index 0 selects the newest.
-            List<SupportRevitVersionModel> list1 = (from o in GlobalManager.SupportRevitModels
+            List<SupportRevitVersionModel> supportRevitModels = (from o in GlobalManager.SupportRevitModels
             orderby o.RevitServerVersion descending
             select o).ToList();
-            foreach (SupportRevitVersionModel supportRevitVersionModel in list1)
+            foreach (SupportRevitVersionModel supportRevitVersionModel in supportRevitModels)
             {
                 this._combox_rvtServer.Items.Add(supportRevitVersionModel.RevitServerVersion);
             }
@@ -76,7 +76,7 @@ namespace JALLATIX.Collaborate.Installation.UI
                     // Installed versions are listed in the same descending order. For example,
                     // keys 2020 and 2022 give "<Revit Server 2022 2020>".
                     string text = "<Revit Server";
-                    foreach (SupportRevitVersionModel supportRevitVersionModel in list1)
+                    foreach (SupportRevitVersionModel supportRevitVersionModel in supportRevitModels)
                     {
                         if (this._rvtServerInstallInfo.ContainsKey(supportRevitVersionModel.RevitServerVersion))
                         {

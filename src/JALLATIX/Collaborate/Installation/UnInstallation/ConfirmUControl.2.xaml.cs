@@ -22,7 +22,7 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
             _textBlock_ok.MouseUp += (sender, e) =>
             {
                 // Passes the client box state first and the server box state second.
-                UnstalledEvent.Invoke(this._checkBox_xt.IsChecked.Value, this._checkBox_xtServer.IsChecked.Value);
+                UninstalledEvent.Invoke(this._checkBox_xt.IsChecked.Value, this._checkBox_xtServer.IsChecked.Value);
             };
             this._checkBox_xt.Unchecked += _checkBox_xt_Unchecked;
             this._checkBox_xt.Checked += _checkBox_Checked;
@@ -31,9 +31,6 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
         }
 
         /// <summary>
-        /// Exactly one box starts checked. That fires Checked, which enables the OK text.
-        /// </summary>
-        /// <summary>
         /// 客户端（产品 11）勾选客户端，模型服务端（产品 12）勾选服务端
         /// </summary>
         public void SetProduct(int productId)
@@ -41,6 +38,9 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
             InitUI(productId == Constant.XTProductID);
         }
 
+        /// <summary>
+        /// Exactly one box starts checked. That fires Checked, which enables the OK text.
+        /// </summary>
         public void InitUI(bool checkXT)
         {
             _checkBox_xt.IsChecked = checkXT;
@@ -48,7 +48,7 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
         }
 
         public event Action CancelEvent;
-        public event Action<bool, bool> UnstalledEvent;
+        public event Action<bool, bool> UninstalledEvent;
 
         /// <summary>
         /// The OK text stays disabled while neither box is checked. Checking either one re-enables

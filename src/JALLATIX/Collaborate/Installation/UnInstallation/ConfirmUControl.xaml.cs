@@ -17,7 +17,7 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
         public event Action CancelEvent;
 
         //卸载事件
-        public event Action<bool, bool> UnstalledEvent;
+        public event Action<bool, bool> UninstalledEvent;
 
         public ConfirmUControl()
         {
@@ -111,12 +111,12 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
 
         private void _textBlock_ok_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (this.UnstalledEvent != null)
+            if (this.UninstalledEvent != null)
             {
                 // An indeterminate (null) checkbox counts as not selected.
                 bool xtChecked = this._checkBox_xt.IsChecked ?? false;
                 bool xtServer = this._checkBox_xtServer.IsChecked ?? false;
-                this.UnstalledEvent(xtChecked, xtServer);
+                this.UninstalledEvent(xtChecked, xtServer);
             }
         }
     }
