@@ -12,8 +12,7 @@ namespace HWRevitServerInstall
         {
             using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
             {
-                string name = key?.GetValue("ProductName") as string ?? Environment.OSVersion.VersionString;
-                return name;
+                return key?.GetValue("ProductName") as string ?? Environment.OSVersion.VersionString;
             }
         }
     }

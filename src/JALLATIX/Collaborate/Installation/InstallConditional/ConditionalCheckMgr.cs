@@ -12,9 +12,9 @@ namespace JALLATIX.Collaborate.Installation.InstallConditional
     {
         private Dictionary<InstallCheckEnum, BaseCheckHandle> CheckHandleMap { get; set; }
         /// <summary>
-        /// 更新线程锁对象
+        /// 延迟创建的单例
         /// </summary>
-        private static readonly Lazy<ConditionalCheckMgr> Instancelock = new Lazy<ConditionalCheckMgr>(() => new ConditionalCheckMgr());
+        private static readonly Lazy<ConditionalCheckMgr> LazyInstance = new Lazy<ConditionalCheckMgr>(() => new ConditionalCheckMgr());
         /// <summary>
         /// 单例动态构造方法
         /// </summary>
@@ -23,7 +23,7 @@ namespace JALLATIX.Collaborate.Installation.InstallConditional
         {
             // Lazy<T> is thread-safe by default, so the constructor and InitCheckMap run only
             // once, even under concurrent first calls.
-            return Instancelock.Value;
+            return LazyInstance.Value;
         }
         private ConditionalCheckMgr()
         {

@@ -26,7 +26,7 @@ namespace JALLATIX.Collaborate.Installation.SilentAction
         /// Static and readonly, so one list is shared by every instance and can only be assigned in
         /// a static constructor.
         /// </summary>
-        public static readonly System.Collections.Generic.List<System.Collections.Generic.List<string>> CopyFiles;
+        public static readonly List<List<string>> CopyFiles;
     }
     
     public class UnInstallXtClient

@@ -172,9 +172,9 @@ namespace JALLATIX.Collaborate.Installation.UI
             InstallFinishedEvent(status, tip, logPath, componentType);
         }
 
-        private void InstallRvtServer_RvtServerInstallingEvent(string obj)
+        private void InstallRvtServer_RvtServerInstallingEvent(string message)
         {
-            _text_installing.Text = obj;
+            _text_installing.Text = message;
         }
     }
 }

@@ -354,11 +354,11 @@ namespace JALLATIX.Collaborate.Installation.UI
 			}));
 		}
 
-        private void InstallRvtServer_RvtServerInstallingEvent(string obj)
+        private void InstallRvtServer_RvtServerInstallingEvent(string message)
 		{
 			Dispatcher.BeginInvoke(new Action(() =>
 			{
-                this._text_installing.Text = obj;
+                this._text_installing.Text = message;
 			}));
 		}
 

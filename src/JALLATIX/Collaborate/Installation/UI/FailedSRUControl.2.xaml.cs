@@ -12,7 +12,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 {
     public partial class FailedSRUControl : UserControl
     {
-        private InstallStatus _instalStatus;
+        private InstallStatus _installStatus;
         private HWModelServerComponent _componentType;
         private string _logPath = "";
 
@@ -38,7 +38,7 @@ namespace JALLATIX.Collaborate.Installation.UI
                 {
                     new RSInstallFailedWindow(_logPath)
                     {
-                        Desc = _instalStatus == InstallStatus.eFailed_Install_SR ? "协同大师模型服务端安装失败。" : "协同大师安装成功，协同大师模型服务端安装失败。"
+                        Desc = _installStatus == InstallStatus.eFailed_Install_SR ? "协同大师模型服务端安装失败。" : "协同大师安装成功，协同大师模型服务端安装失败。"
                     }.ShowDialog();
                 }
             }
@@ -53,14 +53,14 @@ namespace JALLATIX.Collaborate.Installation.UI
         /// Must be called before the user clicks; until then the log path is empty and the status
         /// and component hold their default values.
         /// </summary>
-        public void InitUI(InstallStatus instalStatus, HWModelServerComponent componentType, string logPath)
+        public void InitUI(InstallStatus installStatus, HWModelServerComponent componentType, string logPath)
         {
-            _instalStatus = instalStatus;
+            _installStatus = installStatus;
             _componentType = componentType;
             _logPath = logPath;
             // Only eFailed_Install_SR means nothing usable was installed, so there is nothing to
             // launch and the button is hidden.
-            if (instalStatus == InstallStatus.eFailed_Install_SR)
+            if (installStatus == InstallStatus.eFailed_Install_SR)
             {
                 _textBlock_main.Text = "安装失败";
                 _btn_experience.Visibility = Visibility.Collapsed;

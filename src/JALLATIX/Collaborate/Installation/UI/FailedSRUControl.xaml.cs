@@ -12,7 +12,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 	/// </summary>
 	public partial class FailedSRUControl : UserControl
 	{
-		InstallStatus _instalStatus = InstallStatus.None;
+		InstallStatus _installStatus = InstallStatus.None;
 		HWModelServerComponent _componentType = HWModelServerComponent.None;
 		string _logPath = null;
 		public FailedSRUControl()
@@ -28,9 +28,9 @@ namespace JALLATIX.Collaborate.Installation.UI
 				Process.Start(_logPath);
 		}
 
-		public void InitUI(InstallStatus instalStatus, HWModelServerComponent componentType, string logPath)
+		public void InitUI(InstallStatus installStatus, HWModelServerComponent componentType, string logPath)
 		{
-			_instalStatus = instalStatus;
+			_installStatus = installStatus;
 			_componentType = componentType;
 			_logPath = logPath;
 
@@ -41,7 +41,7 @@ namespace JALLATIX.Collaborate.Installation.UI
 
 			// Only RepositoryOpened shows the continue button. Unlisted statuses leave the
 			// description and button as they were.
-			switch (instalStatus)
+			switch (installStatus)
 			{
 				case InstallStatus.NormalFailed:
 					{

@@ -16,11 +16,11 @@ namespace JALLATIX.Collaborate.Installation.Utils
         {
             _channel = ipcChannel;
             _bindProcessId = processId;
-            InitIpnc();
+            InitIpc();
         }
 
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand)]
-        private void InitIpnc()
+        private void InitIpc()
         {
             if (System.Runtime.Remoting.Channels.ChannelServices.GetChannel(_channel.ChannelName) == null)
                 System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(_channel, false);
