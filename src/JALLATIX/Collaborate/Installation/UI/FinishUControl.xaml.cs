@@ -1,23 +1,37 @@
+using JALLATIX.Collaborate.Installation.Utils;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace JALLATIX.Collaborate.Installation.UI
 {
-	/// <summary>
-	/// Interaction logic for FinishUControl.xaml
-	/// </summary>
-	public partial class FinishUControl : UserControl
-	{
-		/// <summary>
-		/// Text and buttons come only from XAML; no code changes them.
-		/// </summary>
-		public FinishUControl()
-		{
-			InitializeComponent();
-		}
+    public partial class FinishUControl : UserControl
+    {
+        public FinishUControl()
+        {
+            InitializeComponent();
+        }
 
-		private void _btn_experience_Click(object sender, RoutedEventArgs e)
-		{
-		}
-	}
+        /// <summary>
+        /// Starts only the programs whose executables exist, so a partial install launches only
+        /// what it has. Afterwards the installer process exits.
+        /// </summary>
+        private void _btn_experience_Click(object sender, RoutedEventArgs e)
+        {
+            CommonUtils.KillRevitInstallPro();
+            if (File.Exists(InstallInfo.Instance.XTClientExePath))
+            {
+                new Process() { StartInfo = { FileName = InstallInfo.Instance.XTClientExePath } }.Start();
+            }
+            if (File.Exists(InstallInfo.Instance.XTModelServerExePath))
+            {
+                new Process() { StartInfo = { FileName = InstallInfo.Instance.XTModelServerExePath } }.Start();
+            }
+            Thread.Sleep(10);
+            Environment.Exit(0);
+        }
+    }
 }

@@ -1,122 +1,108 @@
-using JALLATIX.Collaborate.Installation.Util.Util;
 using System;
-using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
 namespace JALLATIX.Collaborate.Installation.UnInstallation
 {
-    /// <summary>
-    /// ConfirmUControl.xaml 的交互逻辑
-    /// </summary>
     public partial class ConfirmUControl : UserControl
     {
-
-        //取消事件
-        public event Action CancelEvent;
-
-        //卸载事件
-        public event Action<bool, bool> UninstalledEvent;
-
         public ConfirmUControl()
         {
             InitializeComponent();
+
+            _btn_cancel.Click += (sender, e) =>
+            {
+                if (CancelEvent != null)
+                {
+                    CancelEvent.Invoke();
+                }
+            };
+
+            _textBlock_ok.MouseUp += (sender, e) =>
+            {
+                // Passes the client box state first and the server box state second.
+                UninstalledEvent.Invoke(this._checkBox_xt.IsChecked.Value, this._checkBox_xtServer.IsChecked.Value);
+            };
+            this._checkBox_xt.Unchecked += _checkBox_xt_Unchecked;
+            this._checkBox_xt.Checked += _checkBox_Checked;
+            this._checkBox_xtServer.Unchecked += _checkBox_xtServer_Unchecked;
+            this._checkBox_xtServer.Checked += _checkBox_Checked;
         }
 
         /// <summary>
-        /// When checkXT is false, the checkboxes and server instructions keep the state declared in
-        /// XAML.
+        /// 客户端（产品 11）勾选客户端，模型服务端（产品 12）勾选服务端
+        /// </summary>
+        public void SetProduct(int productId)
+        {
+            InitUI(productId == Constant.XTProductID);
+        }
+
+        /// <summary>
+        /// Exactly one box starts checked. That fires Checked, which enables the OK text.
         /// </summary>
         public void InitUI(bool checkXT)
         {
-            if (checkXT)
-            {
-                this._checkBox_xt.Visibility = Visibility.Visible;
-                this._checkBox_xtServer.Visibility = Visibility.Visible;
-                this._checkBox_xt.IsChecked = true;
-                this._checkBox_xtServer.IsChecked = true;
-
-                // servers offering xtensions need to uninstall one-button plugin's uninstall.exe
-                this.ServerUninstallInstructions.Visibility = Visibility.Visible;
-            }
+            _checkBox_xt.IsChecked = checkXT;
+            _checkBox_xtServer.IsChecked = !checkXT;
         }
+
+        public event Action CancelEvent;
+        public event Action<bool, bool> UninstalledEvent;
 
         /// <summary>
-        /// This handler and the one below keep at least one box checked: clearing the last checked
-        /// box re-checks the other, so the user cannot deselect both.
+        /// The OK text stays disabled while neither box is checked. Checking either one re-enables
+        /// it.
         /// </summary>
-        private void _checkBox_xt_Unchecked(object sender, RoutedEventArgs e)
+        void _checkBox_xt_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool xtChecked = this._checkBox_xt.IsChecked ?? false;
-            bool xtServer = this._checkBox_xtServer.IsChecked ?? false;
-            if (!xtServer && !xtChecked)
+            //如果都未选中，那么ok按钮不可点击
+            if (!this._checkBox_xtServer.IsChecked.Value)
             {
-                this._checkBox_xtServer.IsChecked = true;
+                _textBlock_ok.IsEnabled = false;
             }
         }
 
-        private void _checkBox_xtServer_Unchecked(object sender, RoutedEventArgs e)
+        void _checkBox_xtServer_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool xtChecked = this._checkBox_xt.IsChecked ?? false;
-            bool xtServer = this._checkBox_xtServer.IsChecked ?? false;
-            if (!xtServer && !xtChecked)
+            if (!this._checkBox_xt.IsChecked.Value)
             {
-                this._checkBox_xt.IsChecked = true;
+                _textBlock_ok.IsEnabled = false;
             }
         }
 
-        private void _checkBox_Checked(object sender, RoutedEventArgs e)
+        void _checkBox_Checked(object sender, RoutedEventArgs e)
         {
+            _textBlock_ok.IsEnabled = true;
         }
 
-        private void _textBlock_help_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        //点击帮助
+        private void _textBlock_help_MouseUp(object sender, MouseButtonEventArgs e)
         {
+            // A failure to open the page is logged and shown, not rethrown.
             try
             {
-                UtilShell.OpenUrl(CollaborateConstants.SHARE_URL);
+                System.Diagnostics.Process.Start("http://bbs.example/forum.php?mod=viewthread&tid=2305&extra=");
             }
-            catch
+            catch (Exception ex)
             {
+                Logger.Instance.Error(ex);
+                MessageBox.Show(ex.Message, "错误消息", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
-
+        //点击：如何卸载Autodesk产品
         private void _textBlock_unprocess_MouseUp(object sender, MouseButtonEventArgs e)
         {
             try
             {
-                string filename = CollaborateConstants.AutodeskIssues;
-                Process.Start(new ProcessStartInfo()
-                {
-                    FileName = filename,
-                    UseShellExecute = true,
-                });
-                // Cancel only after the launch succeeds. If Process.Start throws, the catch skips
-                // this and the dialog stays open.
-                CancelEvent?.Invoke();
+                // Errors from the tool are logged and shown, and the dialog stays open.
+                Installation.AutodeskUninstallZip.AutodeskUninstallTool.Instance.StartAutodeskUninstallTool();
             }
-            catch
+            catch (Exception ex)
             {
-            }
-        }
-
-        private void _btn_cancel_Click(object sender, RoutedEventArgs e)
-        {
-            if (this.CancelEvent != null)
-            {
-                this.CancelEvent();
-            }
-        }
-
-        private void _textBlock_ok_MouseUp(object sender, MouseButtonEventArgs e)
-        {
-            if (this.UninstalledEvent != null)
-            {
-                // An indeterminate (null) checkbox counts as not selected.
-                bool xtChecked = this._checkBox_xt.IsChecked ?? false;
-                bool xtServer = this._checkBox_xtServer.IsChecked ?? false;
-                this.UninstalledEvent(xtChecked, xtServer);
+                Logger.Instance.Error(ex);
+                MessageBox.Show(ex.Message, "错误消息", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
     }

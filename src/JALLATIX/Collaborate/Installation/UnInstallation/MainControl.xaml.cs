@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace JALLATIX.Collaborate.Installation.UnInstallation
@@ -8,34 +9,31 @@ namespace JALLATIX.Collaborate.Installation.UnInstallation
     /// </summary>
     public partial class MainControl : UserControl
     {
-
-        //点击关闭按钮
-        public event Action CancelEvent;
-        //点击卸载按钮
-        public event Action ApplyEvent;
-
+        /// <summary>
+        /// Cancel and the OK text are forwarded as events. Nothing happens when no handler is
+        /// subscribed.
+        /// </summary>
         public MainControl()
         {
             InitializeComponent();
-        }
 
-        private void _btn_cancel_Click(object sender, System.Windows.RoutedEventArgs e)
-        {
-            if (this.CancelEvent != null)
+            _btn_cancel.Click += (sender, e) =>
             {
-                this.CancelEvent();
-            }
-        }
-
-        private void _textBlock_ok_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
-        {
-            // Fires only when a handler is attached. The control performs no uninstall itself; it
-            // only forwards the click.
-            if (this.ApplyEvent != null)
+                if (CancelEvent != null)
+                {
+                    CancelEvent.Invoke();
+                }
+            };
+            _textBlock_ok.MouseUp += (sender, e) =>
             {
-                this.ApplyEvent();
-            }
+                if (ApplyEvent != null)
+                {
+                    ApplyEvent.Invoke();
+                }
+            };
         }
 
+        public event Action CancelEvent;
+        public event Action ApplyEvent;
     }
 }

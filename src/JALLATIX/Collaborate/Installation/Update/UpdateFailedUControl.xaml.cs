@@ -1,36 +1,30 @@
-using JALLATIX.Collaborate.Installation.Common;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
 namespace JALLATIX.Collaborate.Installation.Update
 {
-    public class UpdateFailedUControl : System.Windows.Controls.UserControl
+    /// <summary>
+    /// UpdateFailedUControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class UpdateFailedUControl : UserControl
     {
+        public event Action OKEvent;
+
         public UpdateFailedUControl()
         {
+            InitializeComponent();
         }
 
         /// <summary>
-        /// The explicit accessors keep handlers in _okEvent; removing a handler that was never
-        /// added leaves the list unchanged.
+        /// Only raises OKEvent. Closing is left to the subscriber.
         /// </summary>
-        public event Action OKEvent
-        {
-            add
-            {
-                _okEvent = (Action)Delegate.Combine(_okEvent, value);
-            }
-            remove
-            {
-                _okEvent = (Action)Delegate.Remove(_okEvent, value);
-            }
-        }
-
         private void Button_Click(object sender, RoutedEventArgs e)
         {
+            if (OKEvent != null)
+            {
+                OKEvent.Invoke();
+            }
         }
-
-        private Action _okEvent;
     }
 }

@@ -1,25 +1,31 @@
-using JALLATIX.Collaborate.Installation.Common;
 using System.Windows;
-using System.Windows.Controls;
-using Forms = System.Windows.Forms;
 
 namespace JALLATIX.Collaborate.Installation.Update
 {
-    public class UpdateFinishWindow : Window
+    /// <summary>
+    /// UpdateFinishWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class UpdateFinishWindow : Window
     {
+        /// <summary>
+        /// Both controls share the close handler, and success decides which one is visible.
+        /// isModelServer only changes the success image.
+        /// </summary>
         public UpdateFinishWindow(bool success, bool isModelServer)
         {
+            InitializeComponent();
+
+            _successControl.OKEvent += Control_OKEvent;
+            _failedControl.OKEvent += Control_OKEvent;
+
+            _successControl.Visibility = success ? Visibility.Visible : Visibility.Collapsed;
+            _successControl.SetType(isModelServer);
+            _failedControl.Visibility = !success ? Visibility.Visible : Visibility.Collapsed;
         }
 
-        /// <summary>
-        /// Closes the window when the result control raises its OK event.
-        /// </summary>
-        private void Control_OKEvent()
+        void Control_OKEvent()
         {
-            Close();
+            this.Close();
         }
-
-        internal UpdateSuccessUControl _successControl;
-        internal UpdateFailedUControl _failedControl;
     }
 }

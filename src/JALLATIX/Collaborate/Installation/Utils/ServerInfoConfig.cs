@@ -1,58 +1,48 @@
-using JALLATIX.Collaborate.Installation.Common;
-using Microsoft.Win32;
-using System.Management;
-using System.Security.Principal;
-
 namespace JALLATIX.Collaborate.Installation.Utils
 {
-    /// <summary>
-    /// Process-wide settings holder; the private constructor forces all access through the shared
-    /// Instance field.
-    /// </summary>
-    public class ServerInfoConfig
+    using System;
+    using System.IO;
+    using System.Text;
+    using System.Windows;
+
+    internal class ServerInfoConfig
     {
-        public static readonly ServerInfoConfig Instance;
-
-        private ServerInfoConfig()
-        {
-        }
-
-        public bool IeProxyAvailable
-        {
-            get
-            {
-                return false;
-            }
-        }
-
-        public string CommonServerDomain
-        {
-            get
-            {
-                return _commonServerDomain;
-            }
-            set
-            {
-                _commonServerDomain = value;
-            }
-        }
+        public static readonly ServerInfoConfig Instance = new ServerInfoConfig();
 
         /// <summary>
-        /// The runtime runs a static constructor once, before first use of the type, so Instance is
-        /// assigned exactly once even across threads.
+        /// The ini file is read from the temp folder once, on first use. A missing file or a blank
+        /// domain falls back to the default.
         /// </summary>
-        static ServerInfoConfig()
+        private ServerInfoConfig()
         {
-            Instance = new ServerInfoConfig();
+            IEProxyAvailable = false;
+            CommonServerDomain = "";
+            string iniConfig = Path.Combine(Path.GetTempPath(), "HWServerInfo.ini");
+            if (File.Exists(iniConfig))
+            {
+                CommonServerDomain = this.GetSetting(iniConfig, "ServerInfo", "CommonServerDomain");
+                // True only for "yes", in any letter case. Any other value or a missing key gives
+                // false.
+                IEProxyAvailable = string.Equals(this.GetSetting(iniConfig, "ServerInfo", "IEProxyAvailable"), "yes", StringComparison.CurrentCultureIgnoreCase);
+            }
+
+            if (string.IsNullOrWhiteSpace(CommonServerDomain))
+            {
+                CommonServerDomain = "http://common.example";
+            }
         }
 
-        private static string GetSetting(string iniConfig, string sectionName, string key)
+        public bool IEProxyAvailable { get; private set; }
+
+        public string CommonServerDomain { get; private set; }
+
+        private string GetSetting(string iniConfig, string sectionName, string key)
         {
-            return null;
+            // The buffer of 255 includes the terminating null, so values are cut to 254
+            // characters. A missing key returns "".
+            StringBuilder temp = new StringBuilder(255);
+            Win32.GetPrivateProfileString(sectionName, key, "", temp, 255, iniConfig);
+            return temp.ToString();
         }
-
-        private readonly bool _ieProxyAvailable;
-
-        private string _commonServerDomain;
     }
 }

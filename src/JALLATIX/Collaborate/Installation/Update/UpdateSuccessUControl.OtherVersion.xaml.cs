@@ -17,31 +17,29 @@ namespace JALLATIX.Collaborate.Installation.Update
         }
 
         /// <summary>
-        /// Exactly one image is visible: the server image for the model server, the client image
-        /// otherwise.
+        /// Shows exactly one of the two images: the server image when isModelServer is true,
+        /// otherwise the client image.
         /// </summary>
         public void SetType(bool isModelServer)
         {
             if (isModelServer)
             {
-                _image_client.Visibility = Visibility.Collapsed;
-                _image_server.Visibility = Visibility.Visible;
+                this._image_client.Visibility = Visibility.Collapsed;
+                this._image_server.Visibility = Visibility.Visible;
             }
             else
             {
-                _image_client.Visibility = Visibility.Visible;
-                _image_server.Visibility = Visibility.Collapsed;
+                this._image_client.Visibility = Visibility.Visible;
+                this._image_server.Visibility = Visibility.Collapsed;
             }
         }
 
-        /// <summary>
-        /// Only raises OKEvent. Closing is left to the subscriber.
-        /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if (OKEvent != null)
+            // Skip when nothing is subscribed, because raising a handlerless event would throw.
+            if (this.OKEvent != null)
             {
-                OKEvent.Invoke();
+                this.OKEvent();
             }
         }
     }
