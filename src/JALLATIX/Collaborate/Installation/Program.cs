@@ -94,9 +94,9 @@ namespace JALLATIX.Collaborate.Installation
 
                 Constant.Instance.ClientVersion = XTPackageDownloadServerFactory.Instance.LatestVersion(Constant.XTProductID, ServerInfoConfig.Instance.CommonServerDomain);
                 Constant.Instance.ModelSrvVersion = XTPackageDownloadServerFactory.Instance.LatestVersion(Constant.XTModelServerProductID, ServerInfoConfig.Instance.CommonServerDomain);
-                MainWindow united = new MainWindow();
+                MainWindow mainWindow = new MainWindow();
                 if (!FluentInstall.FluentMode)
-                    united.ShowDialog();              
+                    mainWindow.ShowDialog();              
             });
         }
 

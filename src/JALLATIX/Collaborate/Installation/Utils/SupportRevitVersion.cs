@@ -14,10 +14,10 @@ namespace JALLATIX.Collaborate.Installation.Utils
 			RevitServerName = "unkown";
 			RevitServerNumber = -1;
 		}
-		public RevitVersionInfoAttribute(string name, int iVersion) : this()
+		public RevitVersionInfoAttribute(string name, int version) : this()
 		{
 			RevitServerName = name;
-			RevitServerNumber = iVersion;
+			RevitServerNumber = version;
 		}
 
 		public string RevitServerName { get; private set; }
@@ -40,9 +40,9 @@ namespace JALLATIX.Collaborate.Installation.Utils
 		public SupportRevitVersionModel(SupportRevitVersion supportRevitVersion) : this()
 		{
 			_supportRevitVersion = supportRevitVersion;
-			RevitVersionInfoAttribute attrs = GetRevitVersionInfoAttribute(supportRevitVersion);
-			RevitServerName = attrs.RevitServerName;
-			RevitServerVersion = attrs.RevitServerNumber;
+			RevitVersionInfoAttribute attribute = GetRevitVersionInfoAttribute(supportRevitVersion);
+			RevitServerName = attribute.RevitServerName;
+			RevitServerVersion = attribute.RevitServerNumber;
 		}
 
 		public string RevitServerName { get; set; }
